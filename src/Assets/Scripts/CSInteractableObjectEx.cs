@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public abstract class CSInteractableObjectEx : CSInteractableObject
+{
+    public string sector;
+}

@@ -1,0 +1,39 @@
+using System.Collections;
+using UnityEngine;
+
+namespace JanitorsQuarters
+{
+    public class ScrewdriverInteract : CSInteractableObject
+    {
+        public CSWaypoint location;
+
+        public override CSInteractableActions GetAvailableActions()
+        {
+            return (CSInteractableActions.Inspect | CSInteractableActions.Use);
+        }
+
+        public override IEnumerator PerformAction(CSInteractableActions action, object other)
+        {
+            if (action == CSInteractableActions.Inspect)
+            {
+                yield return mainCharacter.MoveTo(location);
+                yield return mainCharacter.RotateTowards(this.gameObject);
+                // play the conversation
+                yield return conversationUI.Play("Screwdriver/Inspect", gameObject);
+            }
+            else if (action == CSInteractableActions.Use)
+            {
+                yield return mainCharacter.MoveTo(location);
+                yield return mainCharacter.RotateTowards(this.gameObject);
+                // play the conversation
+                yield return conversationUI.Play("Screwdriver/Use", gameObject);
+            }
+            else
+            {
+                yield return conversationUI.Play("Unknown", gameObject);
+            }
+
+            yield return null;
+        }
+    }
+}

@@ -1,0 +1,29 @@
+using UnityEngine;
+using System.Collections;
+
+namespace Labyrinth {
+		public class LadderInteract : CSInteractableObject {
+				public CSWaypoint location;
+
+				public override CSInteractableActions GetAvailableActions() {
+						return CSInteractableActions.Inspect | CSInteractableActions.Use;
+				}
+
+				public override IEnumerator PerformAction(CSInteractableActions action, object other) {
+						if (action == CSInteractableActions.Inspect) {
+								yield return mainCharacter.MoveTo(location);
+								yield return mainCharacter.RotateTowards(transform.TransformPoint(GetComponent<BoxCollider>().center), 0);
+								yield return conversationUI.Play("Ladder/Inspect", gameObject);
+						} else if (action == CSInteractableActions.Use) {
+								yield return mainCharacter.MoveTo(location);
+								yield return mainCharacter.RotateTowards(transform.TransformPoint(GetComponent<BoxCollider>().center), 0);
+								yield return conversationUI.Play("Ladder/Use", gameObject);
+								yield return scene.LoadNewScene("Map");
+						} else {
+								yield return conversationUI.Play("Unknown", gameObject);
+						}
+
+						yield return null;
+				}
+		}
+}

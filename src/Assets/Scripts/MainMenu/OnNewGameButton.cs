@@ -1,0 +1,17 @@
+using UnityEngine;
+
+namespace MainMenu {
+		public class OnNewGameButton : MonoBehaviour {
+				void Start() {
+						UIEventListener.Get(gameObject).onClick += OnButtonDown;
+				}
+
+				void OnButtonDown(GameObject go) {
+						MainMenu.SoundControl sc = FindObjectOfType(typeof(MainMenu.SoundControl)) as MainMenu.SoundControl;
+						sc.audio.Stop();
+						DestroyObject(sc);
+						CSScene scene = go.AddComponent<CSScene>();
+						scene.LoadNewScene("TutorialScene", true);
+				}
+		}
+}

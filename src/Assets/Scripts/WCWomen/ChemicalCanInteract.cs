@@ -1,0 +1,38 @@
+using UnityEngine;
+using System.Collections;
+
+namespace WCWomen
+{
+    public class ChemicalCanInteract : CSInteractableObject
+    {
+        public CSWaypoint location;
+        
+        public override CSInteractableActions GetAvailableActions ()
+        {
+            return CSInteractableActions.Inspect | CSInteractableActions.Use;
+        }
+                
+        public override IEnumerator PerformAction (CSInteractableActions action, object other)
+        {
+            if (action == CSInteractableActions.Inspect)
+            {
+                yield return mainCharacter.MoveTo(location);
+                yield return mainCharacter.RotateTowards(gameObject);
+
+                yield return conversationUI.Play("ChemicalCan/Inspect", gameObject);
+            }
+            else if (action == CSInteractableActions.Use)
+            {
+                yield return mainCharacter.MoveTo(location);
+                yield return mainCharacter.RotateTowards(gameObject);
+
+                yield return conversationUI.Play("ChemicalCan/Use", gameObject);
+            }
+            else
+            {
+                yield return conversationUI.Play("Unknown", gameObject);
+            }
+            yield return null;
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class OnIntro : MonoBehaviour {
+
+	void Start () {
+		
+	}
+	
+	void Update () {
+		
+	}
+}

@@ -1,0 +1,36 @@
+using UnityEngine;
+using System.Collections;
+
+namespace GeekSecretRoom
+{
+	public class QuidditchInteract : CSInteractableObject {
+		public CSWaypoint location;
+		
+		public override CSInteractableActions GetAvailableActions()
+		{
+			return CSInteractableActions.Inspect | CSInteractableActions.Use;
+		}
+		
+		public override IEnumerator PerformAction(CSInteractableActions action, object other)
+		{
+			if(action==CSInteractableActions.Inspect)
+			{
+				yield return mainCharacter.MoveTo(location);
+				yield return mainCharacter.RotateTowards(gameObject, 0);
+				yield return conversationUI.Play("Box/Inspect", gameObject);
+			}
+			else if(action==CSInteractableActions.Use)
+			{
+				yield return mainCharacter.MoveTo(location);
+				yield return mainCharacter.RotateTowards(gameObject, 0);
+				yield return mainCharacter.PickUp(gameObject);
+				yield return conversationUI.Play("Box/Use", gameObject);
+			}
+			else
+			{
+				yield return conversationUI.Play("Unknown", gameObject);
+			}
+			yield return null;
+		}
+	}
+}

@@ -1,0 +1,18 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class CSFlashlight : CSItem {
+
+	public CSFlashlight() : base("Flashlight") {
+	}
+
+	public override IEnumerator PerformAction(CSScene scene, CSInteractableActions action, CSItem other) {
+		if(action == CSInteractableActions.Inspect) {
+			yield return scene.conversationUI.Play("Inventory/Flashlight/Inspect", scene.gameObject);
+			yield break;
+		}
+		yield return scene.conversationUI.Play("Unknown", scene.gameObject);
+		yield break;
+	}
+}
