@@ -696,6 +696,10 @@ public class CSCharacterController : MonoBehaviour {
 		return StartCoroutine(GrabCoroutine(which, offset));
 	}
 	
+	public Coroutine Grab(GameObject which) {
+		return Grab(which, Vector3.zero);
+	}
+	
 	IEnumerator TransitionFromPickToGrab(Vector3 position, float time) {
 		float t = 0;
 		while(t < time) {

@@ -52,7 +52,7 @@ namespace LaboratoryRoom
 					yield return conversationUI.Play("Door/UseUnlocked", gameObject);
 					
 					yield return mainCharacter.MoveTo(moveThrough);
-					yield return scene.LoadNewScene("HallRoom", passAllowControl: false);
+					yield return scene.LoadNewScene("HallRoom");
 					yield break;
 				}
 			}

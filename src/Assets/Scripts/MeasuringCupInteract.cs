@@ -324,7 +324,7 @@ namespace LaboratoryRoom
 					yield return mainCharacter.MoveTo(bunsenInteract.inspectLocation);
 					yield return mainCharacter.RotateTowards(bunsenPlaceLocation, 0f);
 					yield return conversationUI.Play("MeasuringCup/CombineBunsenBurner", gameObject);
-					yield return mainCharacter.Place(bunsenPlaceLocation.transform.position, alignTo: null, adjustSpeed: false);
+					yield return mainCharacter.Place(bunsenPlaceLocation.transform.position, null, false);
 					
 					if (!bunsenInteract.IsBurnerFlamed())
 					{
