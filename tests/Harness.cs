@@ -36,6 +36,24 @@ public abstract class Harness : IDisposable
 		get { return GameObject.FindGameObjectWithTag("Scene").GetComponent<CSScene>(); }
 	}
 
+	class Invoker : MonoBehaviour
+	{
+		public Action action;
+
+		void Update()
+		{
+			Destroy(gameObject);
+			action();
+		}
+	}
+
+	/// <summary>Runs a call during the next frame's Update, where the game's own input handlers run, then the given frames.</summary>
+	protected static void During(Action action, int frames = 10)
+	{
+		new GameObject("Invoker").AddComponent<Invoker>().action = action;
+		EngineHost.Step(frames);
+	}
+
 	protected static void Click(string name, int frames = 5)
 	{
 		GameObject target = EngineHost.Find(name);

@@ -15,6 +15,8 @@ public class CSDefineItemDebug : MonoBehaviour
         {
             yield return null;
         }
+        scene.items.AddToInventory(itemName);
+        scene.itemsUI.UpdateItems();
 
     }
 

@@ -7,6 +7,9 @@ public class CSDefineSymbolDebug : MonoBehaviour {
     public string symbolValue = "1";
 
     IEnumerator Start() {
-        yield break;
+        CSScene scene = GameObject.FindGameObjectWithTag("Scene").GetComponent<CSScene>();
+        while (!scene.IsSceneTransitionDone())
+            yield return null;
+        scene.state.Set(symbolName, symbolValue);
     }
 }

@@ -73,17 +73,15 @@ namespace UnityEngine
 			world.clicks.Add(go);
 		}
 
-		/// <summary>Finds an active object by name (a path "a/b" looks below the root "a").</summary>
+		/// <summary>Finds an active object by its name, or by the end of its path ("Panel/Continue").</summary>
 		public static GameObject Find(string name)
 		{
-			string[] parts = name.Split(new[] { '/' }, 2);
-			foreach (GameObject o in world.objects.Where(o => o.activeInHierarchy && o.transform.parent == null && o.name == parts[0]))
-			{
-				Transform t = parts.Length == 1 ? o.transform : o.transform.Find(parts[1]);
-				if (t != null && t.gameObject.activeInHierarchy)
-					return t.gameObject;
-			}
-			return world.objects.FirstOrDefault(o => o.activeInHierarchy && o.name == name);
+			return world.objects.FirstOrDefault(o => o.activeInHierarchy && ("/" + PathOf(o.transform)).EndsWith("/" + name));
+		}
+
+		static string PathOf(Transform t)
+		{
+			return t.parent == null ? t.gameObject.name : PathOf(t.parent) + "/" + t.gameObject.name;
 		}
 
 		internal static void ClearInput()
