@@ -144,6 +144,15 @@ namespace UnityEngine
 					AddComponent(require.requiredType);
 			Component c = (Component)Activator.CreateInstance(componentType, true);
 			c.owner = this;
+			// As Unity's serializer does: a script's public arrays, lists and strings start empty, never null.
+			foreach (FieldInfo f in componentType.GetFields(BindingFlags.Instance | BindingFlags.Public))
+				if (c is MonoBehaviour && f.GetValue(c) == null && !f.IsInitOnly)
+				{
+					if (f.FieldType.IsArray)
+						f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+					else if (f.FieldType == typeof(string) || f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>))
+						f.SetValue(c, f.FieldType == typeof(string) ? "" : Activator.CreateInstance(f.FieldType));
+				}
 			components.Add(c);
 			return c;
 		}
