@@ -1,5 +1,6 @@
 // What every test shares: a fresh engine world with the example's level builders and its own data folder.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -10,11 +11,20 @@ public abstract class Harness : IDisposable
 {
 	protected readonly string dataPath = Path.Combine(Path.GetTempPath(), "cs-tests-" + Guid.NewGuid().ToString("N"));
 
+	/// <summary>What a test adds to a level beside the example's rig, by level name: its waypoints, doors, people, props.</summary>
+	protected readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
+
 	protected Harness()
 	{
 		EngineHost.Reset();
 		EngineHost.dataPath = dataPath;
-		EngineHost.levelBuilder = Levels.Build;
+		EngineHost.levelBuilder = level =>
+		{
+			Levels.Build(level);
+			Action build;
+			if (scenes.TryGetValue(level, out build))
+				build();
+		};
 	}
 
 	public void Dispose()
@@ -29,6 +39,30 @@ public abstract class Harness : IDisposable
 	{
 		Application.LoadLevel(level);
 		EngineHost.Step(frames);
+	}
+
+	/// <summary>A prop: an object with a box collider and the given script, at a position.</summary>
+	protected static T Prop<T>(string name, Vector3 position, Transform parent = null) where T : Component
+	{
+		GameObject go = Levels.Make(name, parent, typeof(BoxCollider));
+		go.transform.position = position;
+		return go.AddComponent<T>();
+	}
+
+	/// <summary>A waypoint navigator whose waypoints ("name0", "name1" ...) stand at the points, each linked to the next.</summary>
+	protected static CSWaypointNavigator Waypoints(string name, params Vector3[] points)
+	{
+		CSWaypointNavigator navigator = Levels.Make(name, null).AddComponent<CSWaypointNavigator>();
+		CSWaypoint previous = null;
+		for (int i = 0; i < points.Length; i++)
+		{
+			CSWaypoint waypoint = Levels.Make(name + i, navigator.transform).AddComponent<CSWaypoint>();
+			waypoint.transform.position = points[i];
+			if (previous != null)
+				previous.connections = new[] { waypoint };
+			previous = waypoint;
+		}
+		return navigator;
 	}
 
 	protected static CSScene Scene

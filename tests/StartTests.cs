@@ -137,15 +137,10 @@ public class StartTests : Harness
 	[Fact]
 	public void ChangingSceneCarriesStateItemsAndSavedFieldsAndPlacesPeter()
 	{
-		EngineHost.levelBuilder = level =>
+		scenes["HallRoom"] = () =>
 		{
-			Levels.Build(level);
-			if (level != "HallRoom")
-				return;
-			Levels.Make("Door", null, typeof(BoxCollider), typeof(Door)).SetActive(false);
-			GameObject enter = Levels.Make("FromCabinet", null, typeof(CSEnterPoint));
-			enter.GetComponent<CSEnterPoint>().prevSceneNameTrigger = "Cabinet";
-			enter.transform.position = new Vector3(4, 0, 1);
+			Prop<Door>("Door", Vector3.zero).gameObject.SetActive(false);
+			Prop<CSEnterPoint>("FromCabinet", new Vector3(4, 0, 1)).prevSceneNameTrigger = "Cabinet";
 		};
 		Load("HallRoom");
 		((Door)Resources.FindObjectsOfTypeAll(typeof(Door))[0]).open = true;
@@ -174,9 +169,8 @@ public class StartTests : Harness
 	[Fact]
 	public void DebugHelpersDefineTheirItemAndSymbolOnceTheSceneIsReady()
 	{
-		EngineHost.levelBuilder = level =>
+		scenes["HallRoom"] = () =>
 		{
-			Levels.Build(level);
 			Levels.Make("Debug", null, typeof(CSListSymbolsDebug));
 			Levels.Make("Item", null).AddComponent<CSDefineItemDebug>().itemName = "Vodka";
 			CSDefineSymbolDebug symbol = Levels.Make("Symbol", null).AddComponent<CSDefineSymbolDebug>();
