@@ -165,6 +165,7 @@ public static class Levels
 			scene.conversationUI.optionButtons[i] = LabelledButton("Option" + i, uiCamera.transform).GetComponent<UIButton>();
 
 		scene.ambiendSoundControl = Make("AmbientSound", null, typeof(AudioSource)).AddComponent<CSAmbientSoundControl>();
+		uiRoot.position = new Vector3(0, 1000, 0); // the UI's buttons stay out of the way of the rays cast into the scene
 		return scene;
 	}
 }
