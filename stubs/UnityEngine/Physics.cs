@@ -24,7 +24,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>The world vector a local vector of the object becomes.</summary>
-		internal Vector3 World(Vector3 local)
+		internal Vector3 WorldVector(Vector3 local)
 		{
 			return transform.TransformPoint(local) - transform.TransformPoint(Vector3.zero);
 		}
@@ -83,7 +83,7 @@ namespace UnityEngine
 
 		float WorldRadius
 		{
-			get { return radius * Mathf.Max(World(Vector3.right).magnitude, Mathf.Max(World(Vector3.up).magnitude, World(Vector3.forward).magnitude)); }
+			get { return radius * Mathf.Max(WorldVector(Vector3.right).magnitude, Mathf.Max(WorldVector(Vector3.up).magnitude, WorldVector(Vector3.forward).magnitude)); }
 		}
 
 		internal override float Enter(Ray ray)
@@ -107,8 +107,8 @@ namespace UnityEngine
 		/// <summary>The world segment whose points, widened by r, make the capsule.</summary>
 		void Segment(out Vector3 a, out Vector3 b, out float r)
 		{
-			Vector3 c = transform.TransformPoint(center), up = World(Vector3.up);
-			r = radius * Mathf.Max(World(Vector3.right).magnitude, World(Vector3.forward).magnitude);
+			Vector3 c = transform.TransformPoint(center), up = WorldVector(Vector3.up);
+			r = radius * Mathf.Max(WorldVector(Vector3.right).magnitude, WorldVector(Vector3.forward).magnitude);
 			Vector3 half = up.normalized * Mathf.Max(height * up.magnitude / 2 - r, 0);
 			a = c - half;
 			b = c + half;
