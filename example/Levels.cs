@@ -93,6 +93,22 @@ public static class Levels
 		back.ambientVolume.gameObject.AddComponent<Options.AmbientVolumeControl>().slider = back.ambientVolume;
 	}
 
+	/// <summary>A walking person (Peter or anyone else): an Animator with an avatar running Animator.personController,
+	/// the right hand at PickUpHand (a little ahead of him, at hand height), a grab anchor, footsteps, a capsule and a Rigidbody.</summary>
+	public static CSCharacterController Person(string name, Transform parent = null)
+	{
+		GameObject person = Make(name, parent, typeof(Animator), typeof(AudioSource), typeof(CapsuleCollider), typeof(Rigidbody));
+		CSCharacterController controller = person.AddComponent<CSCharacterController>();
+		controller.pickUpHand = Make("PickUpHand", person.transform);
+		controller.pickUpHand.transform.localPosition = new Vector3(0.25f, 1, 0.3f);
+		controller.grabAnchor = Make("GrabAnchor", person.transform);
+		controller.grabAnchor.transform.localPosition = new Vector3(0.2f, 1.1f, 0.35f);
+		Animator animator = person.GetComponent<Animator>();
+		animator.avatar = new Avatar();
+		animator.rightHand = controller.pickUpHand.transform;
+		return controller;
+	}
+
 	/// <summary>The rig every game scene shares; what belongs to one scene only is added by the caller.</summary>
 	public static CSScene GameScene(string level)
 	{
@@ -104,10 +120,7 @@ public static class Levels
 		GameObject mainCamera = Make("MainCamera", null, typeof(Camera), typeof(CSCameraController));
 		mainCamera.tag = "MainCamera";
 
-		GameObject peter = Make("Peter Frog", null, typeof(Animator), typeof(AudioSource), typeof(CapsuleCollider), typeof(Rigidbody));
-		scene.mainCharacter = peter.AddComponent<CSCharacterController>();
-		scene.mainCharacter.pickUpHand = Make("PickUpHand", peter.transform);
-		scene.mainCharacter.grabAnchor = Make("GrabAnchor", peter.transform);
+		scene.mainCharacter = Person("Peter Frog");
 
 		Transform uiRoot = Make("UI Root", null, typeof(UIRoot)).transform;
 		Camera uiCamera = UICamera("UICamera");

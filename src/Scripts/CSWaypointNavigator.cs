@@ -99,7 +99,7 @@ public class CSWaypointNavigator : MonoBehaviour
 				return list; //done successfully!
 			}
 
-			if (visited.Contains(next)) continue; //already visited
+			if (visited.Exists(v => v.waypoint == next.waypoint)) continue; //already visited
 
 			visited.Add(next);
 
