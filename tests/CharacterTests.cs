@@ -99,4 +99,75 @@ public class CharacterTests : Harness
 		Assert.True(Peter.TryAllocateControl());
 		Assert.Empty(EngineHost.errors);
 	}
+
+	[Fact]
+	public void PeterHandlesThingsAndEachActionRunsToItsEnd()
+	{
+		Levels.GameScene("HallRoom");
+		EngineHost.Step(5);
+		Animator animator = Peter.GetComponent<Animator>();
+		Func<string, bool> inState = s => animator.GetCurrentAnimatorStateInfo(0).IsName("Base Layer." + s);
+		var seen = new System.Collections.Generic.HashSet<string>();
+		Action watch = () => seen.Add(animator.GetCurrentAnimatorStateInfo(0).nameHash + "");
+		Func<string, bool> wasIn = s => seen.Contains(Animator.StringToHash("Base Layer." + s) + "");
+		GameObject glass = Levels.Make("Glass", null), bottle = Levels.Make("Bottle", null);
+		glass.transform.position = new Vector3(0.2f, 0.9f, 0.5f);
+		bottle.transform.position = new Vector3(-0.2f, 0.9f, 0.5f);
+		Vector3 table = glass.transform.position, shelf = bottle.transform.position;
+
+		Run(Peter.PickUp(glass), watch);
+		Run(Peter.Grab(glass), watch);
+		Peter.transform.position += new Vector3(1, 0, 0);
+		Peter.transform.Rotate(0, 90, 0);
+		EngineHost.Step();
+		Assert.Equal(Peter.pickUpHand.transform.position, glass.transform.position);
+		Quaternion held = glass.transform.rotation;
+		Run(Peter.Attack());
+		Assert.True(Quaternion.Angle(held, glass.transform.rotation) < 1);
+		Run(Peter.StartEarsdropping(), watch);
+		Assert.True(inState("Earsdrop"));
+		Run(Peter.EndEarsdropping(), watch);
+		Run(Peter.Place(table), watch);
+		Assert.Equal(table, glass.transform.position);
+		Peter.transform.position = Vector3.zero;
+		EngineHost.Step();
+		Assert.Equal(table, glass.transform.position);
+
+		int drunk = 0, poured = 0;
+		Run(Peter.DrinkFromGlass(glass, () => drunk++, Vector3.zero), watch);
+		Run(Peter.DrinkFromGlass2(glass, () => drunk++, Vector3.zero), watch);
+		Run(Peter.Pour(bottle, glass, () => poured++, Vector3.zero), watch);
+		Assert.Equal(2, drunk);
+		Assert.Equal(1, poured);
+		Assert.Equal(table, glass.transform.position);
+		Assert.Equal(shelf, bottle.transform.position);
+		Run(Peter.Faceroll(), watch);
+		Run(Peter.SpecialSpeech(1), watch);
+		EngineHost.Step(2);
+		watch();
+		foreach (string state in new[] { "PickUp", "Earsdrop", "Drink", "Pour", "Faceroll", "Special Speech" })
+			Assert.True(wasIn(state), state);
+
+		Vector3 seat = new Vector3(0.3f, 0.5f, 0.8f);
+		Peter.StartSit(seat);
+		EngineHost.Step(250);
+		Assert.True(inState("Sit"));
+		Assert.Equal(seat, animator.bodyPosition);
+		Peter.EndSit();
+		EngineHost.Step(60);
+		Assert.True(inState("Idle"));
+		foreach (var (begin, end, state) in new (Action, Action, string)[] { (Peter.BeginCrouch, Peter.EndCrouch, "Crouch"), (() => Peter.StartClimb(1), Peter.EndClimb, "Climbing"), (Peter.StartTalk, Peter.EndTalk, "Talk") })
+		{
+			begin();
+			EngineHost.Step(3);
+			Assert.True(inState(state), state);
+			end();
+			EngineHost.Step(3);
+			Assert.True(inState("Idle"), state);
+		}
+		Peter.Faint();
+		EngineHost.Step(30);
+		Assert.True(inState("Faint"));
+		Assert.Empty(EngineHost.errors);
+	}
 }
