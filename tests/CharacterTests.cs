@@ -170,4 +170,61 @@ public class CharacterTests : Harness
 		Assert.True(inState("Faint"));
 		Assert.Empty(EngineHost.errors);
 	}
+
+	static CSCameraWaypoint CameraView(string name, float x, float z, float cameraX, float cameraZ)
+	{
+		CSCameraWaypoint w = Levels.Make(name, null).AddComponent<CSCameraWaypoint>();
+		w.transform.position = new Vector3(x, 0, z);
+		w.cameraLocation = Levels.Make(name + " Camera", null).transform;
+		w.cameraLocation.position = new Vector3(cameraX, 2, cameraZ);
+		return w;
+	}
+
+	[Fact]
+	public void CameraFollowsPeterZoomsBetweenItsLimitsAndBlendsToAnotherView()
+	{
+		Levels.GameScene("HallRoom");
+		CSCameraController cam = Camera.main.GetComponent<CSCameraController>();
+		cam.waypointNavigator = Levels.Make("CameraViews", null).AddComponent<CSCameraWaypointNavigator>();
+		cam.waypointNavigator.waypoints = new[] { CameraView("East", 0, 1, 5, 1), CameraView("South", 10, 0, 10, -5) };
+		EngineHost.Step(5);
+		Func<GameObject, Vector3> sight = target => target.transform.position + Vector3.up * cam.yOffset - cam.transform.position;
+		Func<GameObject, bool> looksAt = target => Vector3.Angle(cam.transform.forward, sight(target)) < 0.1f;
+		Assert.True(looksAt(Peter.gameObject));
+		Assert.Equal(cam.distance, sight(Peter.gameObject).magnitude, 2);
+		Assert.True(cam.transform.position.x > 2, "seen from the east");
+		Peter.transform.position = new Vector3(10, 0, 0.5f);
+		EngineHost.Step();
+		Assert.True(looksAt(Peter.gameObject));
+		Assert.True(cam.transform.position.z < -2, "seen from the south");
+
+		EngineHost.scrollWheel = 1;
+		EngineHost.Step(100);
+		Assert.Equal(cam.minDistance, sight(Peter.gameObject).magnitude, 2);
+		for (int i = 0; i < 5; i++)
+		{
+			EngineHost.scrollWheel = -1;
+			EngineHost.Step();
+		}
+		EngineHost.Step(100);
+		Assert.Equal(cam.maxDistance, sight(Peter.gameObject).magnitude, 2);
+		EngineHost.touches = new[] {
+			new Touch { position = new Vector2(100, 300), deltaPosition = new Vector2(-10, 0), phase = TouchPhase.Moved },
+			new Touch { position = new Vector2(300, 300), deltaPosition = new Vector2(10, 0), phase = TouchPhase.Stationary } };
+		EngineHost.Step();
+		Assert.Equal(cam.maxDistance - 20 / 15f, cam.GetTargetDistance(), 3);
+
+		GameObject desk = Levels.Make("Desk", null);
+		desk.transform.position = new Vector3(30, 0, 0);
+		cam.PushTransition(new CSCameraFollow { target = desk, distance = 4 }, 1);
+		EngineHost.Step(25);
+		Assert.True(cam.transform.position.x > 12 && cam.transform.position.x < 28 && !looksAt(desk) && !looksAt(Peter.gameObject), "half way");
+		EngineHost.Step(30);
+		Assert.True(looksAt(desk));
+		cam.PopTransition(1);
+		EngineHost.Step(55);
+		Assert.True(looksAt(Peter.gameObject));
+		Assert.True(cam.transform.position.z < -2, "seen from the south again");
+		Assert.Empty(EngineHost.errors);
+	}
 }
