@@ -227,4 +227,36 @@ public class CharacterTests : Harness
 		Assert.True(cam.transform.position.z < -2, "seen from the south again");
 		Assert.Empty(EngineHost.errors);
 	}
+
+	[Fact]
+	public void ASecondTapStopsPeterAtTheNextWaypointAndMoveToExEndsOnTheNearestConnection()
+	{
+		Levels.GameScene("Labyrinth");
+		CSWaypointNavigator hall = Levels.Make("Hall", null).AddComponent<CSWaypointNavigator>();
+		hall.baseWaypoints = new CSWaypoint[0];
+		CSWaypoint d = Waypoint(hall, "D", 6, 0), c = Waypoint(hall, "C", 4, 0, d), b = Waypoint(hall, "B", 2, 0, c), a = Waypoint(hall, "A", 0, 0, b);
+		MoveToInteractEx floor = Levels.Make("Floor", null, typeof(BoxCollider)).AddComponent<MoveToInteractEx>();
+		floor.navigators = new[] { hall };
+		Peter.transform.rotation = Quaternion.Euler(0, 90, 0);
+		EngineHost.Step(5);
+
+		Peter.EnableMoveToInterupt();
+		Coroutine walk = Peter.MoveTo(d);
+		EngineHost.Step(30);
+		EngineHost.touches = new[] { new Touch { phase = TouchPhase.Began } };
+		EngineHost.Step();
+		EngineHost.touches = new[] { new Touch { phase = TouchPhase.Ended } };
+		Run(walk);
+		Peter.DisableMoveToInterupt();
+		Assert.True(Flat(Peter.transform.position, b.transform.position) < 0.4f, "stopped at B");
+
+		floor.SwitchToNavigator("Hall");
+		Assert.Equal(new[] { "Hall" }, Scene.interactUI.cullingSectors);
+		CSWaypoint second;
+		Vector3 point;
+		CSWaypoint end = hall.FindClosestConnection(new Vector3(3, 0, 0.5f), out second, out point);
+		Run(Peter.MoveToEx(end, point));
+		Assert.True(Flat(Peter.transform.position, new Vector3(3, 0, 0)) < 0.4f, "on B-C where tapped");
+		Assert.Empty(EngineHost.errors);
+	}
 }
