@@ -45,6 +45,14 @@ public static class Levels
 		return go;
 	}
 
+	/// <summary>A level's music: a looping placeholder clip (no art).</summary>
+	static GameObject Music(GameObject go)
+	{
+		go.GetComponent<AudioSource>().clip = new AudioClip { name = go.name, length = 60 };
+		go.GetComponent<AudioSource>().loop = true;
+		return go;
+	}
+
 	static Camera UICamera(string name)
 	{
 		Camera camera = Make(name, null, typeof(Camera)).GetComponent<Camera>();
@@ -63,7 +71,7 @@ public static class Levels
 		Button("Options", panel.transform, typeof(MainMenu.OnOptionsGameButton));
 		Button("Tutorial", panel.transform, typeof(MainMenu.OnTutorialGameButton));
 		Button("Exit", panel.transform, typeof(MainMenu.OnExitButton));
-		Make("Music", null, typeof(AudioSource), typeof(MainMenu.SoundControl));
+		Music(Make("Music", null, typeof(AudioSource), typeof(MainMenu.SoundControl)));
 		GameObject label = Make("Genuine Label", panel.transform, typeof(UILabel));
 		label.SetActive(false);
 		MainMenu.GenuineValidator validator = Make("GenuineValidator", null).AddComponent<MainMenu.GenuineValidator>();
@@ -177,7 +185,7 @@ public static class Levels
 		for (int i = 0; i < 5; i++)
 			scene.conversationUI.optionButtons[i] = LabelledButton("Option" + i, uiCamera.transform).GetComponent<UIButton>();
 
-		scene.ambiendSoundControl = Make("AmbientSound", null, typeof(AudioSource)).AddComponent<CSAmbientSoundControl>();
+		scene.ambiendSoundControl = Music(Make("AmbientSound", null, typeof(AudioSource))).AddComponent<CSAmbientSoundControl>();
 		uiRoot.position = new Vector3(0, 1000, 0); // the UI's buttons stay out of the way of the rays cast into the scene
 		return scene;
 	}

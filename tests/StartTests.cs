@@ -43,6 +43,7 @@ public class StartTests : Harness
 		Assert.True(start.x < -EngineHost.screenWidth / 2);
 		Assert.Equal(Vector3.zero, EngineHost.Find("Panel").transform.localPosition);
 		Assert.Equal(0.7f, EngineHost.Find("Music").GetComponent<AudioSource>().volume);
+		Assert.True(EngineHost.Find("Music").GetComponent<AudioSource>().isPlaying);
 		Assert.NotNull(EngineHost.Find("Panel/Genuine Label"));
 		Assert.False(Enabled("Panel/Continue"));
 		Assert.False(Enabled("Panel/Load Game"));

@@ -281,17 +281,25 @@ namespace UnityEngine
 		public bool loop;
 		public float pitch = 1;
 		public float volume = 1;
-		bool looping;
+		/// <summary>Host-facing, as a level sets it: the clip starts playing with the level.</summary>
+		public bool playOnAwake = true;
+		bool looping, awake;
 		double end = -1;
 
 		/// <summary>Host-facing: whether a clip plays: a looping one until stopped, any other for its length.</summary>
 		public bool isPlaying
 		{
-			get { return looping || EngineHost.world.time < end - 1e-6; }
+			get
+			{
+				if (!awake && playOnAwake)
+					Play();
+				return looping || EngineHost.world.time < end - 1e-6;
+			}
 		}
 
 		public void Play()
 		{
+			awake = true;
 			if (clip == null)
 				return;
 			looping = loop;
@@ -300,6 +308,7 @@ namespace UnityEngine
 
 		public void Stop()
 		{
+			awake = true;
 			looping = false;
 			end = -1;
 		}
