@@ -73,11 +73,15 @@ public class ConversationTests : Harness, IDisposable
 	public void LinesPlayInOrderInSpeakerColourForTheirDurationAndAClickSkips()
 	{
 		Write("TestRoom", "<conversations><conversation name='Hello'>" +
-			"<sequence speaker='Emma' text='Hi' duration='1' canSkip='false'/><sequence speaker='Peter Frog' text='Long'/><sequence text='Bye' duration='5'/>" +
-			"</conversation></conversations>", "Hi=Hello there", "Long=Twelve chars", "Bye=Bye");
+			"<sequence speaker='Emma' text='Hi' duration='1' canSkip='false'/><sequence speaker='Peter Frog' text='Long'/>" +
+			"<sequence text='Said' audio='Said'/><sequence text='Bye' duration='5'/>" +
+			"</conversation></conversations>", "Hi=Hello there", "Long=Twelve chars", "Said=Said", "Bye=Bye");
+		byte[] wave = new byte[44 + 8000];
+		BitConverter.GetBytes(8000).CopyTo(wave, 28);
+		File.WriteAllBytes(Path.Combine(resources, "TestRoom", "English", "Said.wav"), wave);
 		Load("TestRoom");
 		Assert.False(Subtitle.enabled);
-		Assert.Equal(new[] { "Hello there", "Twelve chars", "Bye" }, Scene.conversationUI.GetSubtitles("Hello"));
+		Assert.Equal(new[] { "Hello there", "Twelve chars", "Said", "Bye" }, Scene.conversationUI.GetSubtitles("Hello"));
 
 		bool[] done = { false };
 		Scene.StartCoroutine(Watch(Scene.conversationUI.Play("Hello", "Emma"), done));
@@ -87,7 +91,10 @@ public class ConversationTests : Harness, IDisposable
 		EngineHost.mouseButtonUp[0] = true;
 		Assert.InRange(Lasts(Subtitle, "Hello there"), 49, 51);
 		Assert.Equal(new Color(0.1764706f, 0.34117648f, 0.6784314f, 1f), Subtitle.color);
-		Assert.InRange(Lasts(Subtitle, "Twelve chars"), 75, 76);
+		EngineHost.Step(3);
+		Assert.True(Scene.mainCharacter.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Base Layer.Talk"));
+		Assert.InRange(Lasts(Subtitle, "Twelve chars"), 72, 73);
+		Assert.InRange(Lasts(Subtitle, "Said"), 60, 61);
 		Assert.Equal(Color.white, Subtitle.color);
 		EngineHost.Step(10);
 		Assert.True(Subtitle.enabled && !done[0]);

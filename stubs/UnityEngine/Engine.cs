@@ -379,6 +379,12 @@ namespace UnityEngine
 			string file = Directory.Exists(dir) ? Directory.GetFiles(dir, Path.GetFileName(path) + ".*").FirstOrDefault() : null;
 			if (file == null)
 				return null;
+			if (Path.GetExtension(file) == ".wav")
+			{
+				// A plain PCM wave: the byte rate at offset 28, the sound after the 44-byte header.
+				byte[] wave = File.ReadAllBytes(file);
+				return new AudioClip { name = Path.GetFileName(path), length = (wave.Length - 44) / (float)BitConverter.ToInt32(wave, 28) };
+			}
 			return new TextAsset { name = Path.GetFileName(path), bytes = File.ReadAllBytes(file) };
 		}
 
