@@ -259,4 +259,35 @@ public class CharacterTests : Harness
 		Assert.True(Flat(Peter.transform.position, new Vector3(3, 0, 0)) < 0.4f, "on B-C where tapped");
 		Assert.Empty(EngineHost.errors);
 	}
+
+	[Fact(Skip = "needs Physics.Raycast and Camera projection (branch ui); remove this Skip once merged")]
+	public void TappingTheLabyrinthFloorWalksPeterToTheNearestReachableWaypoint()
+	{
+		Levels.GameScene("Labyrinth");
+		CSWaypointNavigator maze = Levels.Make("Maze", null).AddComponent<CSWaypointNavigator>();
+		maze.baseWaypoints = new CSWaypoint[0];
+		CSWaypoint d = Waypoint(maze, "D", 0, 6), c = Waypoint(maze, "C", 0, 4, d), b = Waypoint(maze, "B", 0, 2, c), a = Waypoint(maze, "A", 0, 0, b);
+		GameObject floor = Levels.Make("Floor", null, typeof(BoxCollider));
+		floor.GetComponent<BoxCollider>().size = new Vector3(20, 0.1f, 20);
+		floor.transform.position = new Vector3(0, -0.05f, 0);
+		Labyrinth.LabyrinthInteract labyrinth = floor.AddComponent<Labyrinth.LabyrinthInteract>();
+		labyrinth.navigator = maze;
+		labyrinth.marker = Levels.Make("Marker", null);
+		labyrinth.marker.SetActive(false);
+		EngineHost.Step(10);
+
+		EngineHost.mousePosition = Camera.main.WorldToScreenPoint(new Vector3(0.5f, 0, 5.8f));
+		EngineHost.touches = new[] { new Touch { position = EngineHost.mousePosition, phase = TouchPhase.Ended } };
+		EngineHost.Step();
+		Assert.True(Peter.IsControlled() && labyrinth.marker.activeSelf, "walking, the marker shown");
+		Assert.Equal(c.transform.position, labyrinth.marker.transform.position);
+		for (int i = 0; Peter.IsControlled(); i++)
+		{
+			Assert.True(i < 1000, "still walking");
+			EngineHost.Step();
+		}
+		Assert.False(labyrinth.marker.activeSelf);
+		Assert.True(Flat(Peter.transform.position, c.transform.position) < 0.4f, "at C, the nearest of those two links away");
+		Assert.Empty(EngineHost.errors);
+	}
 }
