@@ -16,11 +16,7 @@ public static class Levels
 		else if (level == "Options")
 			Options();
 		else
-		{
-			AudioSource music = GameScene(level).ambiendSoundControl.audio;
-			music.clip = new AudioClip { name = level + " music", length = 60 }; // the level's music, as its Unity scene holds it
-			music.loop = true;
-		}
+			GameScene(level);
 	}
 
 	/// <summary>A new object, under the given parent, with the given components added.</summary>

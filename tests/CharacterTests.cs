@@ -260,7 +260,7 @@ public class CharacterTests : Harness
 		Assert.Empty(EngineHost.errors);
 	}
 
-	[Fact(Skip = "needs Physics.Raycast and Camera projection (branch ui); remove this Skip once merged")]
+	[Fact]
 	public void TappingTheLabyrinthFloorWalksPeterToTheNearestReachableWaypoint()
 	{
 		Levels.GameScene("Labyrinth");
