@@ -52,12 +52,12 @@ namespace UnityEngine
 	{
 		/// <summary>Host-facing: a state of a controller. It is entered from the controller's first state when its
 		/// parameter is set (a bool true or a float not 0); it lasts its length in seconds (0: while its parameter stays
-		/// set), then goes to the state after it. Root motion: it moves forward at the given speed (m/s) and turns by
-		/// the float "Direction" times turn per second.</summary>
+		/// set), then goes to the state after it. Root motion: it moves forward at the given speed (m/s), up at its
+		/// rise (m/s; below 0 down) and turns by the float "Direction" times turn per second.</summary>
 		public class State
 		{
 			public string name, parameter, next;
-			public float length, forward, turn;
+			public float length, forward, turn, rise;
 
 			public State(string name, string parameter, float length = 0, string next = "Base Layer.Idle")
 			{
@@ -68,7 +68,8 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Host-facing: the controller of a walking person (the default of every Animator).</summary>
+		/// <summary>Host-facing: the controller of a walking person (the default of every Animator). Its climb goes down
+		/// a wall, as the game's one climb (out of the WC window into the school's backyard) does.</summary>
 		public static readonly State[] personController = new[] {
 			new State("Base Layer.Idle", null), new State("Base Layer.Walk", "Distance") { forward = 1.4f, turn = 2 },
 			new State("Base Layer.Idle Rotate", "IdleRotation", 1) { turn = 1 },
@@ -78,7 +79,7 @@ namespace UnityEngine
 			new State("Base Layer.PickUp", "PickUp", 1.5f), new State("Base Layer.Drink", "Drink", 2.5f), new State("Base Layer.Pour", "Pour", 2.5f),
 			new State("Base Layer.Sip", "Sip", 2), new State("Base Layer.Faceroll", "Faceroll", 2), new State("Base Layer.CrushingBoxes", "CrushingBoxes", 2),
 			new State("Base Layer.Slap", "Slap", 1.5f), new State("Base Layer.Slapped", "Slapped", 1.5f),
-			new State("Base Layer.Talk", "Talk"), new State("Base Layer.Crouch", "Crouch"), new State("Base Layer.Climbing", "Climbing"),
+			new State("Base Layer.Talk", "Talk"), new State("Base Layer.Crouch", "Crouch"), new State("Base Layer.Climbing", "Climbing") { rise = -0.5f },
 			new State("Base Layer.Faint", "Faint"), new State("Base Layer.Earsdrop", "Earsdrop"), new State("Base Layer.Die", "Die"),
 			new State("Base Layer.WallWalk", "WallWalk"), new State("Base Layer.ForceStartFromGround", "ForceStartFromGround") };
 
@@ -218,7 +219,7 @@ namespace UnityEngine
 			time += dt;
 			float step = s.length > 0 ? Mathf.Max(0, Mathf.Min(time, s.length) - before) : dt;
 			deltaRotation = Quaternion.Euler(0, Get("Direction") * s.turn * step, 0);
-			deltaPosition = transform.forward * s.forward * step;
+			deltaPosition = transform.forward * s.forward * step + Vector3.up * s.rise * step;
 			if (matchState != null && matchState != s && matchState != next)
 				matchState = null;
 			float cycle = s.length > 0 ? s.length : 1, from = Mathf.Max(before / cycle, matchStart);
