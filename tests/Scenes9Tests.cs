@@ -15,14 +15,16 @@ public class Scenes9Tests : Harness
 	static bool Near(Component c, string waypoint) => Vector3.Distance(c.transform.position, W(waypoint).transform.position) < 0.5f;
 
 	/// <summary>Props whose scripts take a location (and a handle, if they have one), in a row before the waypoint.</summary>
-	static CSInteractableObject[] Props(string at, params Type[] types) => types.Select((t, i) =>
+	static void Props(string at, params Type[] types)
 	{
-		CSInteractableObject o = (CSInteractableObject)Levels.Make(t.Name, null, typeof(BoxCollider)).AddComponent(t);
-		o.transform.position = W(at).transform.position + new Vector3(i - 2, 1, 1.5f);
-		t.GetField("location").SetValue(o, W(at));
-		t.GetField("handle")?.SetValue(o, o.gameObject);
-		return o;
-	}).ToArray();
+		for (int i = 0; i < types.Length; i++)
+		{
+			Component o = Levels.Make(types[i].Name, null, typeof(BoxCollider)).AddComponent(types[i]);
+			o.transform.position = W(at).transform.position + new Vector3(i - 2, 1, 1.5f);
+			types[i].GetField("location").SetValue(o, W(at));
+			types[i].GetField("handle")?.SetValue(o, o.gameObject);
+		}
+	}
 
 	static GameObject Child(Component parent, string name, Vector3 offset, params Type[] components)
 	{
@@ -39,10 +41,14 @@ public class Scenes9Tests : Harness
 		return door;
 	}
 
-	static void Zone<T>(string name, Vector3 position) where T : Component
+	static T Zone<T>(string name, Vector3 position) where T : Component
 	{
-		Prop<T>(name, position).GetComponent<BoxCollider>().isTrigger = true;
+		T zone = Prop<T>(name, position);
+		zone.GetComponent<BoxCollider>().isTrigger = true;
+		return zone;
 	}
+
+	static CSInteractableObject O(string name) => EngineHost.Find(name).GetComponent<CSInteractableObject>();
 
 	static void Give(params string[] items)
 	{
@@ -133,7 +139,7 @@ public class Scenes9Tests : Harness
 			main.location = W("School1");
 			main.inLocation = W("School2");
 			Prop<StaircaseInteract>("Staircase", new Vector3(-1.5f, 1, 1)).endLocation = W("School0");
-			Zone<TriggerToHigherFloor>("Upstairs", new Vector3(-2.2f, 0, 0));
+			Zone<TriggerToHigherFloor>("Upstairs", new Vector3(-2, 0, 0));
 		};
 		scenes["JanitorsQuaters"] = () =>
 		{
@@ -145,47 +151,187 @@ public class Scenes9Tests : Harness
 			EngineHost.Find("DoorInteract").AddComponent<Animation>();
 			EngineHost.Find("DoorInteract").GetComponent<JanitorsQuarters.DoorInteract>().inLocation = W("Room1");
 		};
+		scenes["WCWomen"] = () =>
+		{
+			Waypoints("WC", Vector3.zero, new Vector3(1.5f, 0, 0));
+			Levels.Make("Intro", null, typeof(OnIntro), typeof(WCWomen.StartTalking));
+			Props("WC0", typeof(WCWomen.BroomInteract), typeof(WCWomen.BucketInteract), typeof(WCWomen.ChemicalCanInteract),
+				typeof(WCWomen.ToiletInteract), typeof(WCWomen.PipeInteract), typeof(WCWomen.WindowInteract));
+			Child(O("BroomInteract"), "Pivot", Vector3.up * 0.5f);
+			EngineHost.Find("PipeInteract").GetComponent<WCWomen.PipeInteract>().water = Child(O("PipeInteract"), "Water", Vector3.zero, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+			WCWomen.WindowInteract window = EngineHost.Find("WindowInteract").GetComponent<WCWomen.WindowInteract>();
+			window.gameObject.AddComponent<AudioSource>();
+			window.windowGlass = Child(window, "Glass", Vector3.zero);
+			window.glassOnBreak = Child(window, "Shards", Vector3.zero, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+			WCWomen.DoorInteract door = Door<WCWomen.DoorInteract>("WCDoor", new Vector3(1.5f, 1, -1));
+			door.targetHandle = door.gameObject;
+			door.location = W("WC0");
+			door.locationIn = W("WC1");
+		};
+		scenes["School"] = () =>
+		{
+			Waypoints("Yard", Vector3.zero, new Vector3(0, 0, 1.5f), new Vector3(0, 0, 3));
+			EngineHost.Find("Peter Frog").transform.position = Vector3.up;
+			Levels.Make("Climb", null).AddComponent<School.StartClimbing>().endOfClimb = Levels.Make("Ground", null).transform;
+			School.TriggerExit exit = Zone<School.TriggerExit>("YardExit", new Vector3(0, 0, 3.5f));
+			exit.farWaypoint = W("Yard2");
+			exit.overlay = Levels.Make("Overlay", null).AddComponent<CSOverlayUI>();
+			exit.overlay.label = Child(exit.overlay, "Label", Vector3.zero, typeof(UILabel)).GetComponent<UILabel>();
+			exit.overlay.background = Child(exit.overlay, "Background", Vector3.zero, typeof(UITiledSprite)).GetComponent<UITiledSprite>();
+		};
+		scenes["SchoolBackyardForward"] = () =>
+		{
+			Waypoints("Yard", Vector3.zero, new Vector3(0, 0, 1.5f), new Vector3(0, 0, 3));
+			Props("Yard0", typeof(SchoolBackyardForward.SupplyBoxesInteract));
+			Zone<SchoolBackyardForward.TriggerExit>("YardExit", new Vector3(0, 0, 3.5f)).farWaypoint = W("Yard2");
+		};
 	}
 
 	[Fact]
 	public void FirstFloorMiaDrinksTheLaxativeCoffeeTheReceptionOpensAndTheJanitorsKeyOpensHisRoom()
 	{
 		Load("School1stFloor");
-		Func<string, CSInteractableObject> o = name => EngineHost.Find(name).GetComponent<CSInteractableObject>();
 		foreach (string name in new[] { "ClosedDoorInteract", "FascikelInteract", "WindowInteract" })
 			foreach (string action in new[] { "Inspect", "Use" })
-				Assert.Contains("/" + action, Tap(o(name), action));
-		Assert.Contains("Table/Inspect", Tap(o("TableInteract"), "Inspect"));
-		Assert.Contains("Receptionist/Talk", Tap(o("Mia"), "TalkTo"));
-		Assert.Contains("ReceptionDoor/FailToUse", Tap(o("ReceptionDoor")));
+				Assert.Contains("/" + action, Tap(O(name), action));
+		Assert.Contains("Table/Inspect", Tap(O("TableInteract"), "Inspect"));
+		Assert.Contains("Receptionist/Talk", Tap(O("Mia"), "TalkTo"));
+		Assert.Contains("ReceptionDoor/FailToUse", Tap(O("ReceptionDoor")));
 
-		Tap(o("KeyStandInteract"), "Use");
+		Tap(O("KeyStandInteract"), "Use");
 		Assert.True(Scene.items.HasInInventory("JanitorKey"));
 		Give("Laxative", "Vodka");
-		Assert.Contains("MixWithLaxativeWhenEmptyFail", Tap(o("Coffee"), "Laxative"));
+		Assert.Contains("MixWithLaxativeWhenEmptyFail", Tap(O("Coffee"), "Laxative"));
 		Scene.state.Define("School1stFloor@CookTryAddCoffee", "1"); // as the cook's talk does
-		Tap(o("Cook"), "TalkTo");
+		Tap(O("Cook"), "TalkTo");
 		Assert.True(EngineHost.Find("Contents").activeSelf);
-		Tap(o("Coffee"), "Laxative");
+		Tap(O("Coffee"), "Laxative");
 		Assert.False(Scene.items.HasInInventory("Laxative"));
 		GameObject mia = EngineHost.Find("Mia");
-		Tap(o("Coffee"), "Use");
+		Tap(O("Coffee"), "Use");
 		Assert.False(mia.activeSelf);
+		Assert.Null(EngineHost.Find("Contents")); // she drank it
 		Assert.True(Scene.state.IsDefined("School1stFloor@MiaWentToToilet"));
-		Assert.False(o("Coffee").collider.enabled);
+		Assert.False(O("Coffee").collider.enabled);
 
 		MoveToInteractEx floor = EngineHost.Find("Floor").GetComponent<MoveToInteractEx>();
-		Tap(o("ReceptionDoor"));
+		Tap(O("ReceptionDoor"));
 		Assert.True(Near(Peter, "Reception0"));
 		Assert.Equal("Reception", floor.selectedNavigatorName);
-		Tap(o("ReceptionDoor"));
+		Tap(O("ReceptionDoor"));
 		Assert.True(Near(Peter, "School3"));
 		Assert.Equal("School", floor.selectedNavigatorName);
 
-		Assert.Contains("Unknown", Tap(o("JanitorsDoorInteract"), "Vodka"));
-		Tap(o("JanitorsDoorInteract"), "JanitorKey");
+		Assert.Contains("Unknown", Tap(O("JanitorsDoorInteract"), "Vodka"));
+		Tap(O("JanitorsDoorInteract"), "JanitorKey");
 		Assert.Equal("JanitorsQuaters", Scene.sceneName);
 		Assert.True(Scene.items.HasInInventory("JanitorKey"));
-		Assert.Empty(EngineHost.errors);
+		Assert.True(EngineHost.errors.Count == 0, string.Join("\n", EngineHost.errors));
+	}
+
+	[Fact]
+	public void FirstFloorAfterMiaLeftKeepsHerAwayAndItsStairsAndMainDoorLeadOn()
+	{
+		Load("School1stFloor");
+		Scene.state.DefineOrIncrement("School1stFloor@MiaWentToToilet"); // as an earlier visit did
+		During(() => Scene.LoadNewScene("School1stFloor"));
+		Assert.Null(EngineHost.Find("Mia"));
+		Assert.Null(EngineHost.Find("Coffee"));
+		Tap(O("Staircase"));
+		Assert.Equal("HallroomForward", Scene.sceneName);
+		During(() => Scene.LoadNewScene("School1stFloor"));
+		Tap(O("MainDoor"));
+		Assert.Equal("Map", Scene.sceneName);
+		Assert.True(EngineHost.errors.Count == 0, string.Join("\n", EngineHost.errors));
+	}
+
+	[Fact]
+	public void JanitorsRoomGivesTheCrowbarOnceAndItsDoorLeadsBack()
+	{
+		Load("JanitorsQuaters");
+		foreach (string name in new[] { "BorMachinaInteract", "HammerInteract", "KeyToolInteract", "NailBoxInteract", "SawInteract", "ScrewdriverInteract", "WindowInteract" })
+			foreach (string action in new[] { "Inspect", "Use" })
+				Assert.Contains("/" + action, Tap(O(name), action));
+		Tap(O("CrowbarInteract"), "Use");
+		Assert.True(Scene.items.HasInInventory("Crowbar"));
+		Assert.Null(EngineHost.Find("CrowbarInteract"));
+		Tap(O("DoorInteract"));
+		Assert.Equal("School1stFloor", Scene.sceneName);
+		During(() => Scene.LoadNewScene("JanitorsQuaters"));
+		Assert.NotNull(EngineHost.Find("HammerInteract"));
+		Assert.Null(EngineHost.Find("CrowbarInteract"));
+		Assert.True(EngineHost.errors.Count == 0, string.Join("\n", EngineHost.errors));
+	}
+
+	[Fact]
+	public void WomensWCTalksOnEntryTheBroomBreaksTheWindowAndPeterClimbsOut()
+	{
+		Load("WCWomen");
+		Assert.True(Scene.state.IsDefined("WomenWC@EnterWCTalk"));
+		foreach (string name in new[] { "BroomInteract", "BucketInteract", "ChemicalCanInteract", "ToiletInteract" })
+			foreach (string action in new[] { "Inspect", "Use" })
+				Assert.Contains("/" + action, Tap(O(name), action));
+		ParticleSystem water = EngineHost.Find("Water").GetComponent<ParticleSystem>();
+		Tap(O("PipeInteract"), "Use");
+		Assert.True(water.isPlaying);
+		Tap(O("PipeInteract"), "Use");
+		Assert.False(water.isPlaying);
+
+		GameObject glass = EngineHost.Find("Glass");
+		Assert.Contains("Window/UseCantOpen", Tap(O("WindowInteract"), "Use"));
+		Click("(Interact)Merge", 1);
+		Tap(O("BucketInteract"));
+		Assert.Contains("Window/BucketCombineFail", Tap(O("WindowInteract")));
+		Assert.True(glass.activeSelf);
+		Vector3 broom = O("BroomInteract").transform.position;
+		Click("(Interact)Merge", 1);
+		Tap(O("BroomInteract"));
+		Tap(O("WindowInteract"));
+		Assert.False(glass.activeSelf);
+		Assert.True(EngineHost.Find("Shards").GetComponent<ParticleSystem>().isPlaying);
+		Assert.Equal(broom, O("BroomInteract").transform.position);
+
+		Tap(O("WCDoor"), "Use");
+		Assert.Equal("HallRoom", Scene.sceneName);
+		During(() => Scene.LoadNewScene("WCWomen"));
+		Assert.Null(EngineHost.Find("Glass"));
+		Assert.Contains("Window/GoClimb", Tap(O("WindowInteract")));
+		Assert.Equal("School", Scene.sceneName);
+		Assert.True(EngineHost.errors.Count == 0, string.Join("\n", EngineHost.errors));
+	}
+
+	[Fact]
+	public void BackyardPeterClimbsDownTheWallThenEscapesToTheMap()
+	{
+		Load("School", 30);
+		Assert.True(Peter.IsControlled() && Peter.transform.position.y < 0.9f);
+		Assert.True(Peter.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Base Layer.Climbing"));
+		EngineHost.Step(100);
+		Assert.False(Peter.IsControlled() || Peter.GetComponent<CapsuleCollider>().isTrigger);
+		Assert.True(Peter.GetComponent<Rigidbody>().useGravity && Peter.transform.position.y < 0.05f);
+		Walk("Yard2", 200);
+		Assert.True(Scene.state.IsDefined("School@EscapedFromSchool"));
+		Assert.Equal("After a good night's sleep ...", EngineHost.Find("Overlay/Label").GetComponent<UILabel>().text);
+		EngineHost.Step(200);
+		Assert.Equal("Map", Scene.sceneName);
+		Assert.True(Scene.state.IsDefined("School@EscapedFromSchool"));
+		Assert.True(EngineHost.errors.Count == 0, string.Join("\n", EngineHost.errors));
+	}
+
+	[Fact]
+	public void BackyardForwardTheCrowbarOpensTheSupplyBoxesForTheVaccine()
+	{
+		Load("SchoolBackyardForward");
+		Give("Crowbar", "Vodka");
+		CSInteractableObject boxes = O("SupplyBoxesInteract");
+		Assert.Contains("SupplyBox/Inspect", Tap(boxes, "Inspect"));
+		Assert.Contains("SupplyBox/Use", Tap(boxes, "Use"));
+		Assert.Contains("Unknown", Tap(boxes, "Vodka"));
+		Assert.False(Scene.items.HasInInventory("Vaccine"));
+		Tap(boxes, "Crowbar");
+		Assert.True(Scene.items.HasInInventory("Vaccine") && Scene.items.HasInInventory("Crowbar"));
+		Walk("Yard2");
+		Assert.Equal("Map", Scene.sceneName);
+		Assert.True(EngineHost.errors.Count == 0, string.Join("\n", EngineHost.errors));
 	}
 }

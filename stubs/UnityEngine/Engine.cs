@@ -373,10 +373,13 @@ namespace UnityEngine
 
 	public static class Resources
 	{
+		/// <summary>As in Unity, the path's case does not matter (the data holds folders that differ in case only, such
+		/// as HallRoomForward and HallroomForward, and a build copies their files into either); the exact case comes first.</summary>
 		public static Object Load(string path)
 		{
-			string dir = Path.Combine(EngineHost.resourcesPath, Path.GetDirectoryName(path));
-			string file = Directory.Exists(dir) ? Directory.GetFiles(dir, Path.GetFileName(path) + ".*").FirstOrDefault() : null;
+			Func<string, string> asset = f => Path.ChangeExtension(Path.GetRelativePath(EngineHost.resourcesPath, f), null).Replace('\\', '/');
+			string file = !Directory.Exists(EngineHost.resourcesPath) ? null : Directory.EnumerateFiles(EngineHost.resourcesPath, "*", SearchOption.AllDirectories)
+				.Where(f => string.Equals(asset(f), path, StringComparison.OrdinalIgnoreCase)).OrderBy(f => asset(f) == path ? 0 : 1).FirstOrDefault();
 			if (file == null)
 				return null;
 			return new TextAsset { name = Path.GetFileName(path), bytes = File.ReadAllBytes(file) };
