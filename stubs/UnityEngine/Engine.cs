@@ -373,13 +373,21 @@ namespace UnityEngine
 
 	public static class Resources
 	{
-		/// <summary>As in Unity, the path's case does not matter (the data holds folders that differ in case only, such
-		/// as HallRoomForward and HallroomForward, and a build copies their files into either); the exact case comes first.</summary>
+		/// <summary>As in Unity, a path's case does not matter: the data holds folders that differ in case only (such as
+		/// HallRoomForward and HallroomForward), and a build copies their like-named files into either.</summary>
+		static string CaselessFile(string path)
+		{
+			if (!Directory.Exists(EngineHost.resourcesPath))
+				return null;
+			return Directory.EnumerateFiles(EngineHost.resourcesPath, "*", SearchOption.AllDirectories).FirstOrDefault(f =>
+				string.Equals(Path.ChangeExtension(Path.GetRelativePath(EngineHost.resourcesPath, f), null).Replace('\\', '/'), path, StringComparison.OrdinalIgnoreCase));
+		}
+
 		public static Object Load(string path)
 		{
-			Func<string, string> asset = f => Path.ChangeExtension(Path.GetRelativePath(EngineHost.resourcesPath, f), null).Replace('\\', '/');
-			string file = !Directory.Exists(EngineHost.resourcesPath) ? null : Directory.EnumerateFiles(EngineHost.resourcesPath, "*", SearchOption.AllDirectories)
-				.Where(f => string.Equals(asset(f), path, StringComparison.OrdinalIgnoreCase)).OrderBy(f => asset(f) == path ? 0 : 1).FirstOrDefault();
+			string dir = Path.Combine(EngineHost.resourcesPath, Path.GetDirectoryName(path));
+			string file = Directory.Exists(dir) ? Directory.GetFiles(dir, Path.GetFileName(path) + ".*").FirstOrDefault() : null;
+			file = file ?? CaselessFile(path);
 			if (file == null)
 				return null;
 			return new TextAsset { name = Path.GetFileName(path), bytes = File.ReadAllBytes(file) };
