@@ -373,10 +373,21 @@ namespace UnityEngine
 
 	public static class Resources
 	{
+		/// <summary>As in Unity, a path's case does not matter: the data holds folders that differ in case only (such as
+		/// HallRoomForward and HallroomForward), and a build copies their like-named files into either.</summary>
+		static string CaselessFile(string path)
+		{
+			if (!Directory.Exists(EngineHost.resourcesPath))
+				return null;
+			return Directory.EnumerateFiles(EngineHost.resourcesPath, "*", SearchOption.AllDirectories).FirstOrDefault(f =>
+				string.Equals(Path.ChangeExtension(Path.GetRelativePath(EngineHost.resourcesPath, f), null).Replace('\\', '/'), path, StringComparison.OrdinalIgnoreCase));
+		}
+
 		public static Object Load(string path)
 		{
 			string dir = Path.Combine(EngineHost.resourcesPath, Path.GetDirectoryName(path));
 			string file = Directory.Exists(dir) ? Directory.GetFiles(dir, Path.GetFileName(path) + ".*").FirstOrDefault() : null;
+			file = file ?? CaselessFile(path);
 			if (file == null)
 				return null;
 			if (Path.GetExtension(file) == ".wav")
