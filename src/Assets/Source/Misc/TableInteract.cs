@@ -65,7 +65,6 @@ public class TableInteract : CSInteractableObject
                 tablePlatform.SetActive(false);
                 combineWithTutorial.gameObject.SetActive(true);
 
-                mainCharacter.DeallocateControl();
             }
             else
             {
