@@ -39,6 +39,25 @@ public class Scenes7Tests : Harness
 		During(() => Scene.interactUI.StartCoroutine(o.OnInteract(Vector3.zero)), frames);
 	}
 
+	/// <summary>Taps the object, picks Use where it shows the action menu, and waits until Peter is free again.</summary>
+	static void Use(CSInteractableObject o)
+	{
+		Tap(o, 3);
+		if (Scene.interactUI.panel.gameObject.activeSelf)
+			Click("Use", 1);
+		Until(() => !Peter.IsControlled());
+	}
+
+	/// <summary>Combines (or, with no second object, inspects) through the items bar's button, then waits until Peter is free.</summary>
+	static void Pick(string button, CSInteractableObject o, CSInteractableObject other = null)
+	{
+		Click(button, 1);
+		Tap(o, 2);
+		if (other != null)
+			Tap(other, 2);
+		Until(() => !Peter.IsControlled());
+	}
+
 	static void Until(Func<bool> done, int max = 2000)
 	{
 		for (int i = 0; !done(); i++)
@@ -133,10 +152,10 @@ public class Scenes7Tests : Harness
 		Assert.NotEqual(Vector3.one, tableMarker.transform.localScale);
 		Assert.False(Peter.IsControlled());
 
-		Tap(table);
-		Click("Use", 1);
+		Use(table);
 		Until(() => Has("Vodka") && !Peter.IsControlled());
 		Assert.True(Near(f[2]) && !tableMarker.activeSelf && useWith.interactMarker.activeSelf);
+		Assert.InRange(useWith.interactMarker.transform.localScale.x, 70, 90);
 		Assert.True(EngineHost.Find("UI Root/UICamera/ItemsPanel/Vodka").activeSelf);
 
 		Click("Vodka", 1);
@@ -144,21 +163,164 @@ public class Scenes7Tests : Harness
 		Until(() => platform.activeSelf);
 		Until(() => !Peter.IsControlled() && Near(f[3]));
 		Assert.True(vodka.activeSelf && !Has("Vodka") && !tablePlatform.activeSelf && !useWith.gameObject.activeSelf);
-		Assert.True(marker1.activeSelf);
+		Assert.True(marker1.activeSelf && marker1.transform.localScale != Vector3.one, "the glass's marker pulses");
 
-		Tap(pipe);
-		Click("Use", 1);
-		Until(() => !Peter.IsControlled());
+		Use(pipe);
 		Assert.False(water.activeSelf);
 		Assert.True(Near(f[2]));
-		Tap(glass);
-		Until(() => !Peter.IsControlled());
+		Use(glass);
+		Assert.True(Near(f[3]));
+		foreach (CSInteractableObject thing in new CSInteractableObject[] { pipe, table, glass })
+			Pick("(Interact)Inspect", thing);
 		Assert.True(Near(f[3]));
 
+		Pick("(Interact)Merge", pipe, table);
+		Assert.Equal("Tutorial", Scene.sceneName);
 		Click("(Interact)Merge", 1);
 		Tap(glass, 2);
 		Tap(pipe, 1);
 		Until(() => EngineHost.Find("New Game") != null);
+		Assert.Empty(EngineHost.errors);
+	}
+
+	[Fact]
+	public void TutorialSceneWakesPeterTeachesHimAndLetsHimOutOnceDressedAndCleanThenRemembersIt()
+	{
+		CSWaypoint[] f = null;
+		CSOverlayUI overlay = null;
+		GameObject moveMarker = null, interactMarker = null, marker1 = null, keyMarker = null;
+		Material shirt = null;
+		Renderer body = null;
+		TutorialScene.TShirtInteract tShirt = null;
+		TutorialScene.ToothbrushInteract brush = null;
+		TutorialScene.ToothpasteInteract paste = null;
+		TutorialScene.DoorInteract door = null;
+		TutorialScene.PipeInteract pipe = null;
+		CSInteractableObject chair = null, computer = null, bed = null;
+		scenes["TutorialScene"] = () =>
+		{
+			f = Floor(0, 0, 0, 3, 3, 3, 3, 6, 0, 6, -3, 6);
+			overlay = Levels.Make("Overlay", null).AddComponent<CSOverlayUI>();
+			overlay.label = Levels.Make("Label", overlay.transform, typeof(UILabel)).GetComponent<UILabel>();
+			overlay.background = Levels.Make("Background", overlay.transform, typeof(UITiledSprite)).GetComponent<UITiledSprite>();
+			TutorialScene.IntroductionTutorial intro = Levels.Make("Introduction", null).AddComponent<TutorialScene.IntroductionTutorial>();
+			intro.overlay = overlay;
+			intro.startWaypoint = f[0];
+			intro.keyboard = Levels.Make("Keyboard", null);
+			intro.keyboard.transform.position = new Vector3(0.2f, 0.8f, 0.5f);
+			intro.moveMarker = moveMarker = Off("MoveMarker");
+			Trigger<TutorialScene.MoveTrigger>("MoveTarget", new Vector3(0, 0, 3)).marker = moveMarker;
+
+			TutorialScene.InterfaceTutorial ui = Levels.Make("InterfaceTutorial", null).AddComponent<TutorialScene.InterfaceTutorial>();
+			ui.exitMarker = Off("ExitMarker");
+			ui.saveMarker = Off("SaveMarker");
+			ui.combineMarker = Off("CombineMarker");
+			ui.inspectMarker = Off("InspectMarker");
+			interactMarker = Off("InteractMarker");
+			Levels.Make("InteractTutorial", null).AddComponent<TutorialScene.InteractTutorial>().interactMarker = interactMarker;
+			TutorialScene.CombineTutorial combine = Levels.Make("CombineTutorial", null).AddComponent<TutorialScene.CombineTutorial>();
+			combine.interactMarker = interactMarker;
+			combine.marker1 = marker1 = Off("BrushMarker");
+			combine.marker2 = Off("PasteMarker");
+			UseWithObjectTutorial useWith = Levels.Make("UseWithTutorial", null).AddComponent<UseWithObjectTutorial>();
+			useWith.interactMarker = Off("DoorMarker");
+			useWith.keyMarker = keyMarker = Off("KeyMarker");
+			useWith.disableMarkers = new[] { marker1, combine.marker2 };
+
+			tShirt = Prop<TutorialScene.TShirtInteract>("TShirt", new Vector3(4, 1, 3.5f));
+			tShirt.location = f[2];
+			tShirt.overlay = overlay;
+			tShirt.changeMaterial = shirt = new Material();
+			GameObject skin = Levels.Make("Body", Peter.transform, typeof(SkinnedMeshRenderer));
+			body = skin.GetComponent<SkinnedMeshRenderer>();
+			tShirt.charRenderer = (SkinnedMeshRenderer)body;
+			tShirt.charWidthOnDistance = skin.AddComponent<CSOutlineWidthBasedOnDistance>();
+			tShirt.userLocation = Levels.Make("Mirror", null).transform;
+			tShirt.userLocation.position = new Vector3(2, 1, 1);
+			brush = Prop<TutorialScene.ToothbrushInteract>("Toothbrush", new Vector3(3.8f, 1, 6.6f));
+			brush.location = f[3];
+			brush.overlay = overlay;
+			paste = Prop<TutorialScene.ToothpasteInteract>("Toothpaste", new Vector3(3.4f, 1, 6.6f));
+			paste.location = f[3];
+			door = Prop<TutorialScene.DoorInteract>("Door", new Vector3(0, 1, 6.8f));
+			door.gameObject.AddComponent<Animation>().clips["DoorOpen2"] = 1;
+			door.location = f[4];
+			door.inLocation = f[5];
+			door.handle = Levels.Make("Handle", door.transform);
+			chair = Prop<TutorialScene.ChairInteract>("Chair", new Vector3(-0.5f, 0.5f, 0.5f));
+			((TutorialScene.ChairInteract)chair).location = f[0];
+			computer = Prop<TutorialScene.ComputerInteract>("Computer", new Vector3(0.5f, 1, 3.5f));
+			((TutorialScene.ComputerInteract)computer).location = f[1];
+			bed = Prop<TutorialScene.BedInteract>("Bed", new Vector3(-3, 0.5f, 7));
+			((TutorialScene.BedInteract)bed).location = f[5];
+			pipe = Prop<TutorialScene.PipeInteract>("Pipe", new Vector3(3, 1, 2.3f));
+			pipe.location = f[2];
+			Levels.Make("OpenPivot", pipe.transform).transform.localPosition = new Vector3(0, 0.1f, 0);
+			pipe.water = Levels.Make("Water", null, typeof(ParticleSystem));
+		};
+		Func<string, bool> done = name => Scene.state.IsDefined("TutorialScene@" + name);
+		Load("TutorialScene");
+		Assert.True(Peter.IsControlled() && overlay.gameObject.activeSelf);
+		Until(() => done("IntroductionTutorialDone"));
+		Assert.Equal(new[] { "RoomKey", "Handkerchief" }, Scene.items.itemNames);
+		Assert.True(moveMarker.activeSelf && !overlay.gameObject.activeSelf && !Peter.IsControlled());
+
+		Walk(f[1]);
+		Assert.True(done("MoveToComplete") && !moveMarker.activeSelf);
+		EngineHost.Step(10);
+		EngineHost.scrollWheel = 1;
+		Until(() => done("InteractTutorialDone"), 100);
+		Assert.True(done("InterfaceTutorialDone") && interactMarker.activeSelf);
+
+		Click("RoomKey", 1);
+		Tap(door);
+		Until(() => !Peter.IsControlled());
+		Assert.True(Near(f[4]) && Has("RoomKey"));
+		Assert.Equal("TutorialScene", Scene.sceneName);
+
+		Use(tShirt);
+		Until(() => done("CombineTutorialDone"));
+		Assert.Same(shirt, body.material);
+		Assert.True(marker1.activeSelf && !interactMarker.activeSelf && !done("Ready"));
+
+		Click("(Interact)Merge", 1);
+		Tap(brush, 2);
+		Tap(paste);
+		Until(() => overlay.label.text == "Exactly 5 minutes later ...");
+		Until(() => done("UseWithObjectTutorialDone") && !Peter.IsControlled());
+		Assert.True(done("Ready") && keyMarker.activeSelf && !marker1.activeSelf);
+		Pick("(Interact)Merge", brush, paste);
+		Use(tShirt);
+		Assert.Empty(EngineHost.errors);
+
+		Pick("(Interact)Inspect", paste);
+		Assert.True(Near(f[3]));
+		CSInteractableObject[] things = { chair, computer, bed, pipe, pipe, brush, door, tShirt };
+		for (int i = 0; i < things.Length; i++)
+		{
+			Use(things[i]);
+			Assert.True(Vector3.Distance(Peter.transform.position, things[i].transform.position) < 2, things[i].name);
+			Assert.Equal(i == 3, pipe.water.particleSystem.isPlaying);
+			Pick("(Interact)Inspect", things[i]);
+			Assert.True(Vector3.Distance(Peter.transform.position, things[i].transform.position) < 2, things[i].name);
+		}
+		Click("Handkerchief", 1);
+		Tap(door);
+		Assert.Equal("I don't know how to do that.", Scene.conversationUI.subtitleLabel.text);
+		Until(() => !Peter.IsControlled());
+
+		Click("RoomKey", 1);
+		Tap(door);
+		Until(() => door.animation.isPlaying);
+		Until(() => Scene.sceneName == "BarScene" && Scene.IsSceneTransitionDone());
+		Assert.Equal(new[] { "RoomKey", "Handkerchief" }, Scene.items.itemNames);
+
+		Scene.LoadNewScene("TutorialScene");
+		Until(() => Scene.sceneName == "TutorialScene" && Scene.IsSceneTransitionDone());
+		EngineHost.Step(60);
+		Assert.Same(shirt, body.material);
+		Assert.False(overlay.gameObject.activeSelf || moveMarker.activeSelf || marker1.activeSelf || Peter.IsControlled());
+		Assert.Equal(new[] { "RoomKey", "Handkerchief" }, Scene.items.itemNames);
 		Assert.Empty(EngineHost.errors);
 	}
 }
