@@ -63,7 +63,6 @@ public class CharacterTests : Harness
 	{
 		Levels.GameScene("HallRoom");
 		CSWaypointNavigator floor = Levels.Make("Floor", null).AddComponent<CSWaypointNavigator>();
-		floor.baseWaypoints = new CSWaypoint[0];
 		CSWaypoint a = Waypoint(floor, "A", 0, 0);
 		CSWaypoint c = Waypoint(floor, "C", 4, 0);
 		CSWaypoint b = Waypoint(floor, "B", 2, -2, a, c);
@@ -233,7 +232,6 @@ public class CharacterTests : Harness
 	{
 		Levels.GameScene("Labyrinth");
 		CSWaypointNavigator hall = Levels.Make("Hall", null).AddComponent<CSWaypointNavigator>();
-		hall.baseWaypoints = new CSWaypoint[0];
 		CSWaypoint d = Waypoint(hall, "D", 6, 0), c = Waypoint(hall, "C", 4, 0, d), b = Waypoint(hall, "B", 2, 0, c), a = Waypoint(hall, "A", 0, 0, b);
 		MoveToInteractEx floor = Levels.Make("Floor", null, typeof(BoxCollider)).AddComponent<MoveToInteractEx>();
 		floor.navigators = new[] { hall };
@@ -265,7 +263,6 @@ public class CharacterTests : Harness
 	{
 		Levels.GameScene("Labyrinth");
 		CSWaypointNavigator maze = Levels.Make("Maze", null).AddComponent<CSWaypointNavigator>();
-		maze.baseWaypoints = new CSWaypoint[0];
 		CSWaypoint d = Waypoint(maze, "D", 0, 6), c = Waypoint(maze, "C", 0, 4, d), b = Waypoint(maze, "B", 0, 2, c), a = Waypoint(maze, "A", 0, 0, b);
 		GameObject floor = Levels.Make("Floor", null, typeof(BoxCollider));
 		floor.GetComponent<BoxCollider>().size = new Vector3(20, 0.1f, 20);

@@ -22,7 +22,6 @@ public class Scenes7Tests : Harness
 		for (int i = 0; i < points.Length; i++)
 			points[i] = new Vector3(xz[2 * i], 0, xz[2 * i + 1]);
 		CSWaypointNavigator floor = Waypoints("Floor", points);
-		floor.baseWaypoints = new CSWaypoint[0];
 		return floor.GetComponentsInChildren<CSWaypoint>();
 	}
 
