@@ -377,6 +377,9 @@ namespace UnityEngine
 		{
 			string dir = Path.Combine(EngineHost.resourcesPath, Path.GetDirectoryName(path));
 			string file = Directory.Exists(dir) ? Directory.GetFiles(dir, Path.GetFileName(path) + ".*").FirstOrDefault() : null;
+			if (file == null && Directory.Exists(EngineHost.resourcesPath)) // as in Unity, the case of the path does not matter
+				file = Directory.EnumerateFiles(EngineHost.resourcesPath, "*", SearchOption.AllDirectories).FirstOrDefault(f =>
+					string.Equals(Path.ChangeExtension(Path.GetRelativePath(EngineHost.resourcesPath, f), null), path, StringComparison.OrdinalIgnoreCase));
 			if (file == null)
 				return null;
 			return new TextAsset { name = Path.GetFileName(path), bytes = File.ReadAllBytes(file) };
