@@ -193,8 +193,16 @@ public class Scenes8Tests : Harness
 		}
 
 		Peter.transform.position = new Vector3(4, 0, 0);
-		EngineHost.Step();
-		Settle();
+		Transform assistant = door.assistant.transform;
+		Vector3 last = assistant.position;
+		for (int i = 0; Scene.sceneName == "HallRoom"; i++)
+		{
+			Assert.True(i < 3000, "still in the hall");
+			last = assistant.position;
+			EngineHost.Step();
+		}
+		Assert.True(last.magnitude < 0.5f, "the assistant walked by to the laboratory");
+		EngineHost.Step(5);
 		Assert.Equal("ClassRoom", Scene.sceneName);
 		Assert.Equal("Done", Scene.state.Get("Hallroom@MustHideEvent"));
 
@@ -279,6 +287,105 @@ public class Scenes8Tests : Harness
 		Settle();
 		Assert.Equal("SecretLab", Scene.sceneName);
 		Assert.False(Scene.state.IsDefined("Cabinet@WallWalkSequence2"));
+		Assert.Empty(EngineHost.errors);
+	}
+
+	[Fact]
+	public void ClassRoomPeterEarsdropsThroughTheDoorWithAGlassAndTakesTheProjectorsBulb()
+	{
+		ClassRoom.DoorInteract door = null;
+		ClassRoom.GlassInteract glass = null;
+		CSInteractableObject stand = null, board = null, screen = null, projector = null;
+		scenes["ClassRoom"] = () =>
+		{
+			CSWaypoint[] w = Floor(0, 0, 2, 0, 2, 2);
+			door = Door<ClassRoom.DoorInteract>("Door", 3, 2);
+			door.inspectLocation = w[1];
+			door.moveThrough = w[2];
+			door.handlePivot = Handle(door);
+			glass = Prop<ClassRoom.GlassInteract>("Glass", new Vector3(0.3f, 0.9f, 0.6f));
+			glass.inspectLocation = w[0];
+			glass.earsdropLocation = w[2];
+			glass.earsdropLookAt = door.gameObject;
+			glass.anchor = Levels.Make("Rim", glass.transform);
+			stand = Prop<ClassRoom.SpeechStandInteract>("SpeechStand", new Vector3(0, 1, 1));
+			board = Prop<ClassRoom.WhiteboardInteract>("Whiteboard", new Vector3(0, 1.5f, 2));
+			screen = Prop<Classroom.ProjectorBoardInteract>("ProjectorBoard", new Vector3(-1, 1.5f, 2));
+			projector = Prop<Classroom.ProjectorInteract>("Projector", new Vector3(-1, 1, 0));
+			((ClassRoom.SpeechStandInteract)stand).inspectLocation = ((ClassRoom.WhiteboardInteract)board).inspectLocation = w[0];
+			((Classroom.ProjectorBoardInteract)screen).location = ((Classroom.ProjectorInteract)projector).location = w[0];
+		};
+		Load("ClassRoom");
+		foreach (var (o, how) in new (CSInteractableObject, string)[] { (stand, "Inspect"), (stand, "Use"), (board, "Inspect"), (screen, "Inspect"),
+			(projector, "Inspect"), (projector, "Use"), (projector, "Use"), (glass, "Inspect"), (glass, "Use"), (door, "Inspect"), (door, "Use") })
+			Act(o, how);
+		Assert.Equal(new[] { "LightBulb" }, Scene.items.itemNames);
+		Assert.NotNull(EngineHost.Find("LightBulb"));
+		Assert.Equal("ClassRoom", Scene.sceneName);
+
+		Vector3 spot = glass.transform.position;
+		Act(glass, "(Interact)Merge");
+		Act(door);
+		Assert.Equal("1", Scene.state.Get("ClassRoom@Earsdropped"));
+		Assert.Equal(spot, glass.transform.position);
+		Act(glass, "(Interact)Merge");
+		Act(door);
+		Assert.Equal(spot, glass.transform.position);
+		Act(door, "Use");
+		Assert.Equal("HallRoom", Scene.sceneName);
+		Assert.Empty(EngineHost.errors);
+	}
+
+	[Fact]
+	public void FlashbackHallDoorsLeadToTheLabAndToTheCabinetWherePetersPunkHairShows()
+	{
+		HallRoomFlashback.FoxDoorInteract foxDoor = null;
+		HallRoomFlashback.LabDoorInteract labDoor = null;
+		GameObject hair = null;
+		var props = new List<(CSInteractableObject, string)>();
+		scenes["HallRoomFlashback"] = () =>
+		{
+			CSWaypoint[] w = Floor(0, 0, 2, 0);
+			foxDoor = Door<HallRoomFlashback.FoxDoorInteract>("FoxDoor", -1, 0);
+			labDoor = Door<HallRoomFlashback.LabDoorInteract>("LabDoor", 3, 0);
+			foxDoor.location = labDoor.locationIn = w[0];
+			labDoor.location = foxDoor.locationIn = w[1];
+			foxDoor.targetHandle = Handle(foxDoor);
+			labDoor.targetHandle = Handle(labDoor);
+		};
+		scenes["Cabinet"] = () =>
+		{
+			CSWaypoint w = Floor(0, 0, 2, 0)[0];
+			var jack = Prop<Cabinet.JackInteract>("Jack", new Vector3(1, 1, 1));
+			var picture = Prop<Cabinet.PictureInteract>("Picture", new Vector3(0, 2, 1));
+			var sofa = Prop<Cabinet.SofaInteract>("Sofa", new Vector3(-1, 0.5f, 1));
+			var thrash = Prop<Cabinet.ThrashInteract>("Thrash", new Vector3(1, 0.3f, -1));
+			var window = Door<Cabinet.WindowInteract>("Window", -1, -1);
+			jack.location = picture.location = sofa.location = thrash.location = window.location = w;
+			window.handle = Handle(window);
+			hair = Levels.Make("PunkyHair", EngineHost.Find("Peter Frog").transform);
+			hair.SetActive(false);
+			Levels.Make("Hairdo", null).AddComponent<PunkyHair>().punkyHair = hair;
+			props.Clear();
+			props.AddRange(new (CSInteractableObject, string)[] { (jack, "Inspect"), (jack, "Use"), (jack, "Ink"), (jack, "Pencil"), (picture, "Inspect"),
+				(sofa, "Inspect"), (sofa, "Use"), (thrash, "Inspect"), (thrash, "Use"), (window, "Inspect"), (window, "Use") });
+		};
+		Load("HallRoomFlashback");
+		Act(labDoor, "Inspect");
+		Act(foxDoor, "Inspect");
+		Act(labDoor, "Use");
+		Assert.Equal("LaboratorySceneFlashback", Scene.sceneName);
+		Back("HallRoomFlashback");
+		Scene.state.Define("Cabinet@PunkHair");
+		Act(foxDoor, "Use");
+		Assert.Equal("Cabinet", Scene.sceneName);
+		Assert.True(hair.activeSelf);
+
+		Give("Ink");
+		Give("Pencil");
+		foreach (var (o, how) in props)
+			Act(o, how);
+		Assert.Equal(new[] { "Ink", "Pencil" }, Scene.items.itemNames);
 		Assert.Empty(EngineHost.errors);
 	}
 }
