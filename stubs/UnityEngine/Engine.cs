@@ -373,8 +373,8 @@ namespace UnityEngine
 
 	public static class Resources
 	{
-		/// <summary>As in Unity, a path's case does not matter: the data holds folders that differ in case only (such as
-		/// HallRoomForward and HallroomForward), and a build copies their like-named files into either.</summary>
+		/// <summary>As in Unity, a path's case does not matter: the game spells some levels in two cases (HallRoomForward
+		/// and HallroomForward), and the data holds one folder for both.</summary>
 		static string CaselessFile(string path)
 		{
 			if (!Directory.Exists(EngineHost.resourcesPath))
