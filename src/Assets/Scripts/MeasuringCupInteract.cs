@@ -217,7 +217,7 @@ namespace LaboratoryRoom
 					yield return mainCharacter.MoveTo(pipeInteract.inspectLocation);
 					yield return mainCharacter.RotateTowards(pipeWaterLocation, 0f);
 					yield return conversationUI.Play("MeasuringCup/CombinePipe", gameObject);
-					yield return mainCharacter.Place(pipeWaterLocation.transform.position);
+					yield return mainCharacter.Place(pipeWaterLocation.transform.position, null, true);
 
 					var animationSpeed = mainCharacter.animationSpeed;
 					mainCharacter.SetAnimationSpeed(animationSpeed / 100f);
@@ -378,7 +378,7 @@ namespace LaboratoryRoom
 					yield return mainCharacter.MoveTo(pourLocation);
 					yield return mainCharacter.RotateTowards(gameObject, 0f);
 					yield return conversationUI.Play("MeasuringCup/CombineTank", gameObject);
-					yield return mainCharacter.Place(gameObject.transform.position);
+					yield return mainCharacter.Place(gameObject.transform.position, null, true);
 					
 					var animSpeed = mainCharacter.animationSpeed;
 					mainCharacter.SetAnimationSpeed(animSpeed / 100f);

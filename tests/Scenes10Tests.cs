@@ -1,0 +1,227 @@
+// The laboratory, its flashback, the secret lab, the labyrinth and the water supply centre, played through.
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using Lab = LaboratoryRoom;
+
+public class Scenes10Tests : Harness
+{
+	static CSCharacterController Peter => Scene.mainCharacter;
+
+	static T Get<T>(string name) => EngineHost.Find(name).GetComponent<T>();
+
+	/// <summary>Waypoints "Floor0".. at x = each value along the floor (z = 0), each linked to the next.</summary>
+	static CSWaypoint[] Floor(params float[] xs) =>
+		Waypoints("Floor", xs.Select(x => new Vector3(x, 0, 0)).ToArray()).GetComponentsInChildren<CSWaypoint>();
+
+	/// <summary>A prop in front of the floor at x, at hand height.</summary>
+	static T At<T>(string name, float x, Transform parent = null) where T : Component => Prop<T>(name, new Vector3(x, 0.9f, 0.6f), parent);
+
+	static GameObject Child(string name, Component parent, bool active = true)
+	{
+		GameObject go = Levels.Make(name, parent.transform);
+		go.transform.localPosition = Vector3.zero;
+		go.SetActive(active);
+		return go;
+	}
+
+	/// <summary>Runs frames until Peter is free again.</summary>
+	static void Settle(int max = 5000)
+	{
+		EngineHost.Step();
+		for (int i = 0; Peter.IsControlled(); i++)
+		{
+			Assert.True(i < max, "Peter still busy");
+			EngineHost.Step();
+		}
+	}
+
+	static void Begin(CSInteractableObject o) => During(() => Scene.interactUI.StartCoroutine(o.OnInteract(Vector3.zero)), 2);
+
+	/// <summary>Taps the object as the interact UI does (OnInteract), clicks the action in its menu if one is named, waits till Peter is free.</summary>
+	static void Tap(CSInteractableObject o, string action = null)
+	{
+		Begin(o);
+		if (action != null)
+			Click(action, 1);
+		Settle();
+	}
+
+	/// <summary>Runs frames until the game has entered the level and its scene transition is done.</summary>
+	static void Enter(string level)
+	{
+		for (int i = 0; ; i++)
+		{
+			GameObject go = GameObject.FindGameObjectWithTag("Scene");
+			if (go != null && go.GetComponent<CSScene>().sceneName == level && go.GetComponent<CSScene>().IsSceneTransitionDone())
+				break;
+			Assert.True(i < 2000, "not in " + level);
+			EngineHost.Step();
+		}
+		EngineHost.Step(5);
+	}
+
+	static void Combine(CSInteractableObject first, CSInteractableObject second)
+	{
+		Click("(Interact)Merge");
+		Tap(first);
+		Tap(second);
+	}
+
+	static float Flat(Vector3 a, Vector3 b) => new Vector2(a.x - b.x, a.z - b.z).magnitude;
+
+	[Fact]
+	public void LaboratoryPeterWakesCleansTheWaterDrinksItHidesFromTheAssistantAndLeaves()
+	{
+		Lab.MeasuringCupInteract cupA = null, cupB = null;
+		Lab.DoorInteract door = null;
+		Light lamp = null;
+		Lab.PapersInteract papers = null;
+		CSCharacterController asistant = null;
+		scenes["LaboratoryScene"] = () =>
+		{
+			CSWaypoint[] w = Floor(0, 1.5f, 3, 4.5f, 6);
+			Scene.mainCharacter.gameObject.AddComponent<Lab.CharacterStartLying>();
+			Lab.AluWindowInteract window = At<Lab.AluWindowInteract>("Window", -0.5f);
+			window.location = w[0];
+			window.targetHandle = Child("Handle", window);
+			lamp = Levels.Make("Lamp", null, typeof(Light)).GetComponent<Light>();
+			Lab.LightSwitchInteract lights = At<Lab.LightSwitchInteract>("LightSwitch", -0.8f);
+			lights.inspectLocation = w[0];
+			lights.lights = new[] { lamp };
+			papers = At<Lab.PapersInteract>("Papers", 0.3f);
+			papers.inspectLocation = w[0];
+			Lab.PipeInteract pipe = At<Lab.PipeInteract>("Pipe", 1.5f);
+			pipe.inspectLocation = w[1];
+			pipe.water = Child("Water", pipe).AddComponent<ParticleSystem>();
+			Lab.BunsenBurnerInteract burner = At<Lab.BunsenBurnerInteract>("BunsenBurner", 3.3f);
+			burner.inspectLocation = w[2];
+			burner.flame = Child("Flame", burner, false);
+			Lab.TankInteract tank = At<Lab.TankInteract>("Tank", 2.7f);
+			tank.inspectLocation = w[2];
+			tank.gas = Child("Gas", tank).AddComponent<ParticleSystem>();
+			tank.gasType = "N2";
+			door = At<Lab.DoorInteract>("Door", 4.5f);
+			door.gameObject.AddComponent<Animation>().clips["DoorOpen"] = 1;
+			door.animation.clips["DoorClose"] = 1;
+			door.inspectLocation = door.stepAsideLocation = w[3];
+			door.moveThrough = w[4];
+			door.handlePivot = Child("DoorHandle", door);
+			asistant = Levels.Person("Asistant");
+			asistant.transform.position = new Vector3(6, 0, 0);
+			asistant.gameObject.SetActive(false);
+			cupA = At<Lab.MeasuringCupInteract>("CupA", 0.9f);
+			cupB = At<Lab.MeasuringCupInteract>("CupB", 1.1f);
+			foreach (var (cup, other) in new[] { (cupA, cupB), (cupB, cupA) })
+			{
+				cup.gameObject.SetActive(false);
+				cup.inspectLocation = w[1];
+				cup.otherCup = other;
+				cup.waterInCup = Child("WaterIn" + cup.name, cup);
+				cup.handkerchief = Child("Handkerchief" + cup.name, cup, false);
+				cup.holdPivot = Child("Hold" + cup.name, cup);
+				cup.pipeWaterLocation = Child("PipeWater", pipe);
+				cup.bunsenPlaceLocation = Child("BurnerTop", burner);
+				cup.pourLocation = w[2];
+				cup.doorInteract = door;
+				cup.asistant = asistant;
+				cup.hideLocation = w[0];
+				cup.asistantLookLocation = w[2];
+				cup.asistantEndLocation = w[4];
+				cup.cameraControl = Camera.main.GetComponent<CSCameraController>();
+				cup.clickAudio = Child("Click", cup).AddComponent<AudioSource>();
+			}
+			Lab.LabDrawerInteract drawer = At<Lab.LabDrawerInteract>("Drawer", 0);
+			drawer.inspectLocation = w[0];
+			drawer.inspectLookAt = drawer.gameObject;
+			drawer.enableOnOpen = new[] { cupA.gameObject, cupB.gameObject, burner.gameObject };
+		};
+		Load("LaboratoryScene");
+		Settle();
+		Assert.True(Scene.items.HasInInventory("Handkerchief"));
+		Assert.True(Scene.state.IsDefined("LaboratoryScene@CharacterLyingDone"));
+
+		Tap(Get<Lab.AluWindowInteract>("Window"), "Use");
+		Tap(Get<Lab.LightSwitchInteract>("LightSwitch"));
+		Assert.False(lamp.enabled);
+		Tap(door);
+		Assert.False(door.animation.isPlaying);
+		Tap(papers);
+		Assert.False(papers.gameObject.activeSelf);
+		Assert.Equal(new[] { "Handkerchief", "Papers", "Paperclip" }, Scene.items.itemNames);
+
+		Vector3 shut = EngineHost.Find("Drawer").transform.position;
+		Click("Paperclip");
+		Tap(Get<Lab.LabDrawerInteract>("Drawer"));
+		Assert.True(cupA.gameObject.activeSelf && cupB.gameObject.activeSelf && EngineHost.Find("BunsenBurner").activeSelf);
+		Assert.True(Flat(shut, EngineHost.Find("Drawer").transform.position) < 0.05f);
+
+		Click("Handkerchief");
+		Tap(cupB);
+		Assert.True(cupB.handkerchief.activeSelf);
+		Assert.False(Scene.items.HasInInventory("Handkerchief"));
+		Vector3 stood = cupA.transform.position;
+		Combine(cupA, Get<Lab.PipeInteract>("Pipe"));
+		Assert.Equal(stood, cupA.transform.position);
+		Combine(cupA, cupB);
+		Assert.False(cupB.handkerchief.activeSelf);
+		Combine(cupB, Get<Lab.BunsenBurnerInteract>("BunsenBurner"));
+		Combine(cupB, Get<Lab.TankInteract>("Tank"));
+		Tap(cupB, "Use");
+		Assert.True(Scene.state.IsDefined("LaboratoryScene@AsistantEntered"));
+		Assert.False(asistant.gameObject.activeSelf);
+
+		Tap(door);
+		Enter("HallRoom");
+		Assert.Equal("Empty", Scene.state.Get("LaboratoryScene@CupB:cupState"));
+
+		// Back in the laboratory: what was done stays done.
+		Scene.state.Set("LaboratoryScene@CupA:cupState", "HotWater");
+		Scene.LoadNewScene("LaboratoryScene");
+		Enter("LaboratoryScene");
+		Assert.False(papers.gameObject.activeSelf);
+		Assert.True(cupA.gameObject.activeSelf);
+		Assert.Equal(new Vector3(2.3f, 2.3f, 2.3f), cupA.waterInCup.transform.localScale);
+		Assert.False(Scene.items.HasInInventory("Handkerchief"));
+		Assert.Empty(EngineHost.errors);
+	}
+
+	[Fact]
+	public void FlashbackDoorLeadsToTheHallAndInkOnTheMarkerMakesPeterFaintBackIntoTheLab()
+	{
+		LaboratoryRoomFlashback.MarkerInteract marker = null;
+		CSOverlayUI overlay = null;
+		scenes["LaboratorySceneFlashback"] = () =>
+		{
+			CSWaypoint[] w = Floor(0, 1.5f, 3);
+			var door = At<LaboratoryRoomFlashback.DoorInteract>("Door", 2);
+			door.gameObject.AddComponent<Animation>().clips["DoorOpen2"] = 10;
+			door.inspectLocation = door.stepAsideLocation = w[1];
+			door.moveThrough = w[2];
+			door.handlePivot = Child("DoorHandle", door);
+			marker = At<LaboratoryRoomFlashback.MarkerInteract>("Marker", 0.3f);
+			marker.inspectLocation = w[0];
+			marker.overlay = overlay = Levels.Make("Overlay", null).AddComponent<CSOverlayUI>();
+			overlay.label = Child("Text", overlay).AddComponent<UILabel>();
+			overlay.background = Child("Black", overlay).AddComponent<UITiledSprite>();
+			overlay.gameObject.SetActive(false);
+		};
+		Load("LaboratorySceneFlashback");
+		Begin(Get<LaboratoryRoomFlashback.DoorInteract>("Door"));
+		EngineHost.Step(200);
+		Assert.True(EngineHost.Find("Door").animation.isPlaying);
+		Enter("HallRoomFlashback");
+
+		Scene.items.AddToInventory("Ink");
+		Scene.LoadNewScene("LaboratorySceneFlashback");
+		Enter("LaboratorySceneFlashback");
+		Click("Ink");
+		Begin(marker);
+		for (int i = 0; i < 1000 && !(overlay.gameObject.activeSelf && overlay.background.alpha > 0.5f); i++)
+			EngineHost.Step();
+		Assert.False(Scene.items.HasInInventory("Ink"));
+		Assert.True(Peter.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Base Layer.Faint"));
+		Enter("LaboratoryScene");
+		Assert.Equal(new[] { "Could not find conversation: Marker/FeelingDizzy" }, EngineHost.errors);
+	}
+}
