@@ -224,4 +224,123 @@ public class Scenes10Tests : Harness
 		Enter("LaboratoryScene");
 		Assert.Equal(new[] { "Could not find conversation: Marker/FeelingDizzy" }, EngineHost.errors);
 	}
+
+	[Fact]
+	public void SecretLabTheVaccineBlowsTheTankPeterSwingsOutOnTheWireToTheBackyard()
+	{
+		GameObject wire = null, fire = null, explosion = null;
+		Transform hook = null, end = null;
+		scenes["SecretLab"] = () =>
+		{
+			CSWaypoint[] w = Floor(0, 1.5f, 4);
+			Levels.Make("Enter", null).AddComponent<SecretLab.OnEnterEvent>();
+			SecretLab.OnWireEvent onWire = Scene.mainCharacter.gameObject.AddComponent<SecretLab.OnWireEvent>();
+			wire = onWire.wire = Child("Wire", onWire, false);
+			onWire.explodedParts = Child("Parts", onWire);
+			At<SecretLab.VialInteract>("Vial", 0.4f).location = w[0];
+			At<SecretLab.BigContainerInteract>("Container", -0.5f).location = w[0];
+			At<SecretLab.MediumTankInteract>("MediumTank", 0.8f).location = w[0];
+			SecretLab.TankInteract tank = At<SecretLab.TankInteract>("Tank", -0.2f);
+			tank.location = w[0];
+			tank.enterLocation = w[1];
+			tank.exitLocation = w[2];
+			fire = tank.fire = Child("Fire", tank, false);
+			SecretLab.ExplosionTrigger zone = Prop<SecretLab.ExplosionTrigger>("Blast", new Vector3(3.5f, 0.5f, 0));
+			zone.GetComponent<BoxCollider>().isTrigger = true;
+			explosion = zone.explosion = Child("Explosion", zone, false);
+			hook = zone.jumpHookPosition = Levels.Make("Hook", null).transform;
+			hook.position = new Vector3(4.5f, 2.5f, 0);
+			end = zone.jumpEndPosition = Levels.Make("WireEnd", null).transform;
+			end.position = new Vector3(7, 1.5f, 0);
+			tank.explosionTrigger = zone.gameObject;
+			zone.gameObject.SetActive(false);
+		};
+		Load("SecretLab");
+		Settle();
+		Click("(Interact)Inspect");
+		Tap(Get<SecretLab.VialInteract>("Vial"));
+		Tap(Get<SecretLab.BigContainerInteract>("Container"));
+		Tap(Get<SecretLab.MediumTankInteract>("MediumTank"));
+		Assert.Empty(EngineHost.errors);
+
+		Scene.items.AddToInventory("Vaccine");
+		Scene.itemsUI.UpdateItems();
+		Click("Vaccine");
+		Begin(Get<SecretLab.TankInteract>("Tank"));
+		Vector3 hand = Vector3.zero;
+		for (int i = 0; wire != null; i++)
+		{
+			Assert.True(i < 2000, "no escape");
+			if (wire.activeSelf)
+			{
+				Assert.True(fire.activeSelf && explosion.activeSelf);
+				hand = Peter.pickUpHand.transform.position;
+			}
+			EngineHost.Step();
+		}
+		Assert.True((hand - end.position).magnitude < 0.2f, "hung on the wire to its end");
+		Enter("SchoolBackyardForward");
+		Assert.True(Scene.state.IsDefined("SecretLab@Exploded") && Scene.state.IsDefined("SecretLab@EscapeEvent"));
+		Assert.Empty(EngineHost.errors);
+	}
+
+	[Fact]
+	public void LabyrinthSendsPeterBackWithoutAFlashlightAndWithOneHeWalksItToTheWaterSupply()
+	{
+		GameObject torch = null, marker = null;
+		CSWaypoint[] w = null;
+		scenes["Labyrinth"] = () =>
+		{
+			w = Floor(0, 2, 4, 6);
+			Labyrinth.LadderInteract ladder = At<Labyrinth.LadderInteract>("Ladder", -0.5f);
+			ladder.location = w[0];
+			At<Labyrinth.ValveInteract>("Valve", 0.5f).location = w[0];
+			At<Labyrinth.LadderToWaterSupplyInteract>("LadderDown", -0.3f).location = w[0];
+			Labyrinth.LabyrinthInteract ground = Prop<Labyrinth.LabyrinthInteract>("Ground", new Vector3(3, -0.5f, 0));
+			ground.GetComponent<BoxCollider>().size = new Vector3(20, 1, 20);
+			ground.navigator = w[0].transform.parent.GetComponent<CSWaypointNavigator>();
+			marker = ground.marker = Levels.Make("Marker", null);
+			torch = Levels.Make("Torch", null, typeof(Light));
+			torch.SetActive(false);
+			Labyrinth.Flashlight start = Levels.Make("Start", null).AddComponent<Labyrinth.Flashlight>();
+			start.flashlight = torch.GetComponent<Light>();
+			start.ladderInteract = ladder;
+		};
+		Load("Labyrinth");
+		Enter("Map");
+		Scene.items.AddToInventory("Flashlight");
+		Scene.LoadNewScene("Labyrinth");
+		Enter("Labyrinth");
+		Settle();
+		Assert.True(torch.activeSelf);
+
+		EngineHost.mousePosition = Camera.main.WorldToScreenPoint(w[3].transform.position);
+		Tap(Get<Labyrinth.LabyrinthInteract>("Ground"));
+		Assert.True(Flat(Peter.transform.position, w[2].transform.position) < 0.4f, "two links at most");
+		Assert.True(marker.transform.position == w[2].transform.position && !marker.activeSelf);
+
+		Tap(Get<Labyrinth.ValveInteract>("Valve"));
+		Tap(Get<Labyrinth.LadderToWaterSupplyInteract>("LadderDown"));
+		Enter("WaterSupplyPreroom");
+		Assert.Empty(EngineHost.errors);
+	}
+
+	[Fact]
+	public void WaterSupplyCenterPeterInspectsTheCanister()
+	{
+		CSWaypoint[] w = null;
+		scenes["WaterSupplyCenter"] = () =>
+		{
+			w = Floor(0, 2);
+			At<WaterSupplyCenter.CanisterInteract>("Canister", 2.5f).location = w[1];
+		};
+		Load("WaterSupplyCenter");
+		Click("(Interact)Inspect");
+		Tap(Get<WaterSupplyCenter.CanisterInteract>("Canister"));
+		Assert.True(Flat(Peter.transform.position, w[1].transform.position) < 0.4f);
+		Vector3 to = EngineHost.Find("Canister").transform.position - Peter.transform.position;
+		Assert.True(Vector3.Angle(Peter.transform.forward, new Vector3(to.x, 0, to.z)) < 15);
+		Assert.False(Scene.itemsUI.inspectSelected);
+		Assert.Empty(EngineHost.errors);
+	}
 }
