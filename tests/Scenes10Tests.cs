@@ -15,7 +15,7 @@ public class Scenes10Tests : Harness
 		Waypoints("Floor", xs.Select(x => new Vector3(x, 0, 0)).ToArray()).GetComponentsInChildren<CSWaypoint>();
 
 	/// <summary>A prop in front of the floor at x, at hand height.</summary>
-	static T At<T>(string name, float x, Transform parent = null) where T : Component => Prop<T>(name, new Vector3(x, 0.9f, 0.6f), parent);
+	static T At<T>(string name, float x) where T : Component => Prop<T>(name, new Vector3(x, 0.9f, 0.6f));
 
 	static GameObject Child(string name, Component parent, bool active = true)
 	{
@@ -108,7 +108,7 @@ public class Scenes10Tests : Harness
 			door.moveThrough = w[4];
 			door.handlePivot = Child("DoorHandle", door);
 			asistant = Levels.Person("Asistant");
-			asistant.transform.position = new Vector3(6, 0, 0);
+			asistant.transform.position = new Vector3(4.5f, 0, 0);
 			asistant.gameObject.SetActive(false);
 			cupA = At<Lab.MeasuringCupInteract>("CupA", 0.9f);
 			cupB = At<Lab.MeasuringCupInteract>("CupB", 1.1f);
@@ -160,16 +160,25 @@ public class Scenes10Tests : Harness
 		Tap(cupB);
 		Assert.True(cupB.handkerchief.activeSelf);
 		Assert.False(Scene.items.HasInInventory("Handkerchief"));
+		Lab.PipeInteract pipe = Get<Lab.PipeInteract>("Pipe");
+		Tap(pipe);
+		Assert.True(pipe.water.isPlaying);
 		Vector3 stood = cupA.transform.position;
-		Combine(cupA, Get<Lab.PipeInteract>("Pipe"));
+		Combine(cupA, pipe);
 		Assert.Equal(stood, cupA.transform.position);
+		Assert.True(pipe.water.isPlaying);
 		Combine(cupA, cupB);
 		Assert.False(cupB.handkerchief.activeSelf);
-		Combine(cupB, Get<Lab.BunsenBurnerInteract>("BunsenBurner"));
+		Lab.BunsenBurnerInteract burner = Get<Lab.BunsenBurnerInteract>("BunsenBurner");
+		Tap(burner);
+		Combine(cupB, burner);
+		Assert.True(burner.flame.activeSelf);
+		Tap(Get<Lab.TankInteract>("Tank"));
 		Combine(cupB, Get<Lab.TankInteract>("Tank"));
 		Tap(cupB, "Use");
 		Assert.True(Scene.state.IsDefined("LaboratoryScene@AsistantEntered"));
 		Assert.False(asistant.gameObject.activeSelf);
+		Assert.True(Flat(asistant.transform.position, new Vector3(6, 0, 0)) < 0.4f, "came in and left");
 
 		Tap(door);
 		Enter("HallRoom");
