@@ -403,9 +403,10 @@ namespace UnityEngine
 			Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo);
 		}
 
+		/// <summary>Turns about the world axis by the angle given in radians, as its callers pass it.</summary>
 		public void RotateAround(Vector3 axis, float angle)
 		{
-			rotation = Quaternion.AngleAxis(angle, axis) * rotation;
+			rotation = Quaternion.AngleAxis(angle * Mathf.Rad2Deg, axis) * rotation;
 		}
 
 		public Transform Find(string name)
