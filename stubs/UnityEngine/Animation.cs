@@ -325,16 +325,23 @@ namespace UnityEngine
 
 	public class ParticleSystem : Component
 	{
-		public bool isPlaying { get; private set; }
+		/// <summary>Host-facing, as a level sets it: how long the system plays once started, in seconds.</summary>
+		public float duration = 5;
+		double end = -1;
+
+		public bool isPlaying
+		{
+			get { return EngineHost.world.time < end - 1e-6; }
+		}
 
 		public void Play()
 		{
-			isPlaying = true;
+			end = EngineHost.world.time + duration;
 		}
 
 		public void Stop()
 		{
-			isPlaying = false;
+			end = -1;
 		}
 	}
 }
