@@ -49,6 +49,8 @@ namespace UnityEngine
 	{
 		public Color color = Color.white;
 		public int passCount = 1;
+		/// <summary>Host-facing: the shader properties set (colours, floats, textures), by name.</summary>
+		public readonly Dictionary<string, object> properties = new Dictionary<string, object>();
 
 		public bool SetPass(int pass)
 		{
@@ -57,14 +59,17 @@ namespace UnityEngine
 
 		public void SetColor(string propertyName, Color color)
 		{
+			properties[propertyName] = color;
 		}
 
 		public void SetFloat(string propertyName, float value)
 		{
+			properties[propertyName] = value;
 		}
 
 		public void SetTexture(string propertyName, Texture texture)
 		{
+			properties[propertyName] = texture;
 		}
 	}
 
