@@ -373,10 +373,12 @@ namespace UnityEngine
 
 	public static class Resources
 	{
+		/// <summary>The path matches whatever its case, as in Unity (the build keeps one of two folders that differ only in case).</summary>
 		public static Object Load(string path)
 		{
-			string dir = Path.Combine(EngineHost.resourcesPath, Path.GetDirectoryName(path));
-			string file = Directory.Exists(dir) ? Directory.GetFiles(dir, Path.GetFileName(path) + ".*").FirstOrDefault() : null;
+			string root = EngineHost.resourcesPath;
+			string file = Directory.Exists(root) ? Directory.EnumerateFiles(root, "*", SearchOption.AllDirectories).FirstOrDefault(f =>
+				string.Equals(Path.ChangeExtension(Path.GetRelativePath(root, f), null).Replace('\\', '/'), path, StringComparison.OrdinalIgnoreCase)) : null;
 			if (file == null)
 				return null;
 			return new TextAsset { name = Path.GetFileName(path), bytes = File.ReadAllBytes(file) };
