@@ -10,7 +10,7 @@ namespace ProLabReception
 
 		public override CSInteractableActions GetAvailableActions()
 		{
-			return CSInteractableActions.Inspect | CSInteractableActions.Use;
+			return CSInteractableActions.Inspect | CSInteractableActions.Use | CSInteractableActions.UseWith;
 		}
 
 		public override IEnumerator PerformAction(CSInteractableActions action, object other)
