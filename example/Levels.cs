@@ -15,6 +15,8 @@ public static class Levels
 			LoadGame();
 		else if (level == "Options")
 			Options();
+		else if (level == "Credits")
+			CreditsRoll();
 		else
 			GameScene(level);
 	}
@@ -99,6 +101,13 @@ public static class Levels
 		back.fastRotations = Make("Fast Rotations", camera.transform, typeof(UICheckbox)).GetComponent<UICheckbox>();
 		back.bigSelector = Make("Big Selector", camera.transform, typeof(UICheckbox)).GetComponent<UICheckbox>();
 		back.ambientVolume.gameObject.AddComponent<Options.AmbientVolumeControl>().slider = back.ambientVolume;
+	}
+
+	static void CreditsRoll()
+	{
+		Camera camera = UICamera("Camera");
+		Credits.ScrollBehaviour scroll = Music(Make("Credits", camera.transform, typeof(AudioSource))).AddComponent<Credits.ScrollBehaviour>();
+		scroll.panel = Make("Panel", camera.transform, typeof(UIPanel)).GetComponent<UIPanel>();
 	}
 
 	/// <summary>A walking person (Peter or anyone else): an Animator with an avatar running Animator.personController,
