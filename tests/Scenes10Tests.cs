@@ -94,6 +94,7 @@ public class Scenes10Tests : Harness
 			Lab.PipeInteract pipe = At<Lab.PipeInteract>("Pipe", 1.5f);
 			pipe.inspectLocation = w[1];
 			pipe.water = Child("Water", pipe).AddComponent<ParticleSystem>();
+			pipe.water.loop = true;
 			Lab.BunsenBurnerInteract burner = At<Lab.BunsenBurnerInteract>("BunsenBurner", 3.3f);
 			burner.inspectLocation = w[2];
 			burner.flame = Child("Flame", burner, false);

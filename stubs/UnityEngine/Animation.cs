@@ -326,16 +326,27 @@ namespace UnityEngine
 
 	public class ParticleSystem : Component
 	{
-		public bool isPlaying { get; private set; }
+		/// <summary>Host-facing, as a level sets it: how long the system plays once started, in seconds, or whether it loops until stopped.</summary>
+		public float duration = 5;
+		public bool loop;
+		bool looping;
+		double end = -1;
+
+		public bool isPlaying
+		{
+			get { return looping || EngineHost.world.time < end - 1e-6; }
+		}
 
 		public void Play()
 		{
-			isPlaying = true;
+			looping = loop;
+			end = EngineHost.world.time + duration;
 		}
 
 		public void Stop()
 		{
-			isPlaying = false;
+			looping = false;
+			end = -1;
 		}
 	}
 }

@@ -373,21 +373,12 @@ namespace UnityEngine
 
 	public static class Resources
 	{
-		/// <summary>As in Unity, a path's case does not matter: the game spells some levels in two cases (HallRoomForward
-		/// and HallroomForward), and the data holds one folder for both.</summary>
-		static string CaselessFile(string path)
-		{
-			if (!Directory.Exists(EngineHost.resourcesPath))
-				return null;
-			return Directory.EnumerateFiles(EngineHost.resourcesPath, "*", SearchOption.AllDirectories).FirstOrDefault(f =>
-				string.Equals(Path.ChangeExtension(Path.GetRelativePath(EngineHost.resourcesPath, f), null).Replace('\\', '/'), path, StringComparison.OrdinalIgnoreCase));
-		}
-
+		/// <summary>The path matches whatever its case, as in Unity (the game spells some levels in two cases, HallRoomForward and HallroomForward, and the data holds one folder for both).</summary>
 		public static Object Load(string path)
 		{
-			string dir = Path.Combine(EngineHost.resourcesPath, Path.GetDirectoryName(path));
-			string file = Directory.Exists(dir) ? Directory.GetFiles(dir, Path.GetFileName(path) + ".*").FirstOrDefault() : null;
-			file = file ?? CaselessFile(path);
+			string root = EngineHost.resourcesPath;
+			string file = Directory.Exists(root) ? Directory.EnumerateFiles(root, "*", SearchOption.AllDirectories).FirstOrDefault(f =>
+				string.Equals(Path.ChangeExtension(Path.GetRelativePath(root, f), null).Replace('\\', '/'), path, StringComparison.OrdinalIgnoreCase)) : null;
 			if (file == null)
 				return null;
 			if (Path.GetExtension(file) == ".wav")
