@@ -28,7 +28,6 @@ namespace UnityEngine
 		}
 
 		public static Vector2 zero { get { return new Vector2(0f, 0f); } }
-		public static Vector2 one { get { return new Vector2(1f, 1f); } }
 
 		public static float Dot(Vector2 a, Vector2 b)
 		{
@@ -100,11 +99,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void Normalize()
-		{
-			this = normalized;
-		}
-
 		public void Scale(Vector3 s)
 		{
 			x *= s.x;
@@ -120,7 +114,6 @@ namespace UnityEngine
 		public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }
 		public static Vector3 one { get { return new Vector3(1f, 1f, 1f); } }
 		public static Vector3 up { get { return new Vector3(0f, 1f, 0f); } }
-		public static Vector3 down { get { return new Vector3(0f, -1f, 0f); } }
 		public static Vector3 forward { get { return new Vector3(0f, 0f, 1f); } }
 		public static Vector3 back { get { return new Vector3(0f, 0f, -1f); } }
 		public static Vector3 right { get { return new Vector3(1f, 0f, 0f); } }
@@ -156,17 +149,6 @@ namespace UnityEngine
 		{
 			t = Mathf.Clamp01(t);
 			return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
-		}
-
-		public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
-		{
-			Vector3 d = target - current;
-			float dist = d.magnitude;
-			if (dist <= maxDistanceDelta || dist == 0f)
-			{
-				return target;
-			}
-			return current + d / dist * maxDistanceDelta;
 		}
 
 		public static Vector3 ProjectOnPlane(Vector3 vector, Vector3 planeNormal)
@@ -399,15 +381,6 @@ namespace UnityEngine
 				(float)(a.w * wa + b.w * wb)));
 		}
 
-		public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
-		{
-			t = Mathf.Clamp01(t);
-			float sign = Dot(a, b) < 0f ? -1f : 1f;
-			float u = 1f - t;
-			float v = t * sign;
-			return Normalized(new Quaternion(a.x * u + b.x * v, a.y * u + b.y * v, a.z * u + b.z * v, a.w * u + b.w * v));
-		}
-
 		public static float Angle(Quaternion a, Quaternion b)
 		{
 			float d = Math.Min(Math.Abs(Dot(a, b)), 1f);
@@ -416,16 +389,6 @@ namespace UnityEngine
 				return 0f;
 			}
 			return (float)(Math.Acos(d) * 2.0 * 180.0 / Math.PI);
-		}
-
-		public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
-		{
-			float angle = Angle(from, to);
-			if (angle == 0f)
-			{
-				return to;
-			}
-			return SlerpUnclamped(from, to, Math.Min(1f, maxDegreesDelta / angle));
 		}
 
 		public Vector3 eulerAngles
@@ -520,20 +483,12 @@ namespace UnityEngine
 	{
 		public const float PI = (float)Math.PI;
 		public const float Infinity = float.PositiveInfinity;
-		public const float NegativeInfinity = float.NegativeInfinity;
 		public const float Deg2Rad = (float)(Math.PI / 180.0);
 		public const float Rad2Deg = (float)(180.0 / Math.PI);
-		public const float Epsilon = float.Epsilon;
 
 		public static float Abs(float f) { return Math.Abs(f); }
-		public static int Abs(int i) { return Math.Abs(i); }
 
 		public static float Clamp(float value, float min, float max)
-		{
-			return value < min ? min : value > max ? max : value;
-		}
-
-		public static int Clamp(int value, int min, int max)
 		{
 			return value < min ? min : value > max ? max : value;
 		}
@@ -546,34 +501,12 @@ namespace UnityEngine
 		public static float Cos(float f) { return (float)Math.Cos(f); }
 		public static float Sin(float f) { return (float)Math.Sin(f); }
 		public static float Tan(float f) { return (float)Math.Tan(f); }
-		public static float Acos(float f) { return (float)Math.Acos(f); }
-		public static float Asin(float f) { return (float)Math.Asin(f); }
-		public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
 		public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
 		public static float Exp(float power) { return (float)Math.Exp(power); }
-		public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
-		public static float Log(float f) { return (float)Math.Log(f); }
-		public static float Log(float f, float p) { return (float)Math.Log(f, p); }
 		public static float Max(float a, float b) { return a > b ? a : b; }
-		public static int Max(int a, int b) { return a > b ? a : b; }
 		public static float Min(float a, float b) { return a < b ? a : b; }
-		public static int Min(int a, int b) { return a < b ? a : b; }
 		public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
 		public static int RoundToInt(float f) { return (int)Math.Round(f); }
-		public static int FloorToInt(float f) { return (int)Math.Floor(f); }
-		public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
-		public static float Round(float f) { return (float)Math.Round(f); }
-		public static float Floor(float f) { return (float)Math.Floor(f); }
-
-		public static float Lerp(float a, float b, float t)
-		{
-			return a + (b - a) * Clamp01(t);
-		}
-
-		public static float InverseLerp(float a, float b, float value)
-		{
-			return a != b ? Clamp01((value - a) / (b - a)) : 0f;
-		}
 
 		public static float MoveTowards(float current, float target, float maxDelta)
 		{
@@ -584,9 +517,9 @@ namespace UnityEngine
 			return current + Sign(target - current) * maxDelta;
 		}
 
-		public static float DeltaAngle(float current, float target)
+		static float DeltaAngle(float current, float target)
 		{
-			float d = Repeat(target - current, 360f);
+			float d = ((target - current) % 360f + 360f) % 360f;
 			if (d > 180f)
 			{
 				d -= 360f;
@@ -604,22 +537,6 @@ namespace UnityEngine
 			return MoveTowards(current, current + delta, maxDelta);
 		}
 
-		public static float Repeat(float t, float length)
-		{
-			return Clamp(t - (float)Math.Floor(t / length) * length, 0f, length);
-		}
-
-		public static bool Approximately(float a, float b)
-		{
-			return Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8f);
-		}
-
-		public static float SmoothStep(float from, float to, float t)
-		{
-			t = Clamp01(t);
-			t = -2f * t * t * t + 3f * t * t;
-			return to * t + from * (1f - t);
-		}
 	}
 
 	public struct Color
@@ -651,8 +568,6 @@ namespace UnityEngine
 		public static Color red { get { return new Color(1f, 0f, 0f, 1f); } }
 		public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
 		public static Color yellow { get { return new Color(1f, 0.92156863f, 0.015686275f, 1f); } }
-		public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
-		public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
 
 		public static Color Lerp(Color a, Color b, float t)
 		{
@@ -706,35 +621,6 @@ namespace UnityEngine
 			this.height = height;
 		}
 
-		public float xMin
-		{
-			get { return x; }
-			set { float oldMax = xMax; x = value; width = oldMax - x; }
-		}
-
-		public float yMin
-		{
-			get { return y; }
-			set { float oldMax = yMax; y = value; height = oldMax - y; }
-		}
-
-		public float xMax
-		{
-			get { return x + width; }
-			set { width = value - x; }
-		}
-
-		public float yMax
-		{
-			get { return y + height; }
-			set { height = value - y; }
-		}
-
-		public bool Contains(Vector2 point)
-		{
-			return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-		}
-
 		public override string ToString()
 		{
 			return string.Format(CultureInfo.InvariantCulture, "(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height);
@@ -754,15 +640,6 @@ namespace UnityEngine
 
 		public Vector3 center { get { return m_Center; } set { m_Center = value; } }
 		public Vector3 size { get { return m_Extents * 2f; } set { m_Extents = value * 0.5f; } }
-		public Vector3 extents { get { return m_Extents; } set { m_Extents = value; } }
-		public Vector3 min { get { return m_Center - m_Extents; } }
-		public Vector3 max { get { return m_Center + m_Extents; } }
-
-		public bool Contains(Vector3 point)
-		{
-			Vector3 lo = min, hi = max;
-			return point.x >= lo.x && point.x <= hi.x && point.y >= lo.y && point.y <= hi.y && point.z >= lo.z && point.z <= hi.z;
-		}
 
 		public override string ToString()
 		{
@@ -801,115 +678,6 @@ namespace UnityEngine
 			m.m20 = r.z; m.m21 = u.z; m.m22 = f.z; m.m23 = pos.z;
 			m.m33 = 1f;
 			return m;
-		}
-
-		public Vector3 MultiplyPoint(Vector3 p)
-		{
-			float px = m00 * p.x + m01 * p.y + m02 * p.z + m03;
-			float py = m10 * p.x + m11 * p.y + m12 * p.z + m13;
-			float pz = m20 * p.x + m21 * p.y + m22 * p.z + m23;
-			float pw = m30 * p.x + m31 * p.y + m32 * p.z + m33;
-			if (pw != 1f && pw != 0f)
-			{
-				float inv = 1f / pw;
-				px *= inv;
-				py *= inv;
-				pz *= inv;
-			}
-			return new Vector3(px, py, pz);
-		}
-
-		public Vector3 MultiplyVector(Vector3 v)
-		{
-			return new Vector3(
-				m00 * v.x + m01 * v.y + m02 * v.z,
-				m10 * v.x + m11 * v.y + m12 * v.z,
-				m20 * v.x + m21 * v.y + m22 * v.z);
-		}
-
-		public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)
-		{
-			float[] x = a.ToArray(), y = b.ToArray(), r = new float[16];
-			for (int i = 0; i < 4; i++)
-			{
-				for (int j = 0; j < 4; j++)
-				{
-					float sum = 0f;
-					for (int k = 0; k < 4; k++)
-					{
-						sum += x[i * 4 + k] * y[k * 4 + j];
-					}
-					r[i * 4 + j] = sum;
-				}
-			}
-			return FromArray(r);
-		}
-
-		public Matrix4x4 inverse
-		{
-			get
-			{
-				// Gauss-Jordan elimination with partial pivoting, in double precision.
-				float[] src = ToArray();
-				double[,] a = new double[4, 8];
-				for (int i = 0; i < 4; i++)
-				{
-					for (int j = 0; j < 4; j++)
-					{
-						a[i, j] = src[i * 4 + j];
-					}
-					a[i, 4 + i] = 1.0;
-				}
-				for (int c = 0; c < 4; c++)
-				{
-					int pivot = c;
-					for (int i = c + 1; i < 4; i++)
-					{
-						if (Math.Abs(a[i, c]) > Math.Abs(a[pivot, c]))
-						{
-							pivot = i;
-						}
-					}
-					if (Math.Abs(a[pivot, c]) < 1e-30)
-					{
-						return new Matrix4x4(); // singular: zero matrix
-					}
-					if (pivot != c)
-					{
-						for (int j = 0; j < 8; j++)
-						{
-							double t = a[c, j];
-							a[c, j] = a[pivot, j];
-							a[pivot, j] = t;
-						}
-					}
-					double d = a[c, c];
-					for (int j = 0; j < 8; j++)
-					{
-						a[c, j] /= d;
-					}
-					for (int i = 0; i < 4; i++)
-					{
-						if (i != c && a[i, c] != 0.0)
-						{
-							double f = a[i, c];
-							for (int j = 0; j < 8; j++)
-							{
-								a[i, j] -= f * a[c, j];
-							}
-						}
-					}
-				}
-				float[] r = new float[16];
-				for (int i = 0; i < 4; i++)
-				{
-					for (int j = 0; j < 4; j++)
-					{
-						r[i * 4 + j] = (float)a[i, 4 + j];
-					}
-				}
-				return FromArray(r);
-			}
 		}
 
 		float[] ToArray()
