@@ -20,6 +20,7 @@ public static class Program
 	public static int Main(string[] args)
 	{
 		EngineHost.levelBuilder = Levels.Build;
+		EngineHost.dataPath = Environment.GetEnvironmentVariable("CRAZY_SCIENTIST_DATA") ?? EngineHost.dataPath;
 		Console.WriteLine("Data folder: " + Application.persistentDataPath);
 		Application.LoadLevel("Main Menu");
 		Settle();

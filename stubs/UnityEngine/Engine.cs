@@ -23,8 +23,8 @@ namespace UnityEngine
 		/// <summary>The folder Resources.Load reads from (default: "Resources" beside the binaries).</summary>
 		public static string resourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
 
-		/// <summary>The folder behind Application.persistentDataPath (default: the setting CRAZY_SCIENTIST_DATA, else "save" in the working folder).</summary>
-		public static string dataPath = Environment.GetEnvironmentVariable("CRAZY_SCIENTIST_DATA") ?? Path.GetFullPath("save");
+		/// <summary>The folder behind Application.persistentDataPath (default: "save" in the working folder).</summary>
+		public static string dataPath = Path.GetFullPath("save");
 
 		/// <summary>True once the game has called Application.Quit.</summary>
 		public static bool quitRequested;
