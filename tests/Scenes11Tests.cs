@@ -144,6 +144,7 @@ public class Scenes11Tests : Harness
 			morobir.rotateTowardBeforeDie = Make("Window", new Vector3(-3, 1.5f, 1.5f));
 			morobir.mainCharacterRotateBeforeDie = morobir.rotateTowardBeforeDie;
 			morobir.sniperRifle = new AudioClip { name = "SniperRifle", length = 1 };
+			morobir.GetComponent<Animator>().events.Add(new AnimationEvent { clip = "Base Layer.Die", time = 0.5f, functionName = "ShotFired" });
 			morobir.bloodStain = Make("BloodStain", V(0, 1.5f), null, typeof(MeshRenderer));
 			morobir.specialAudio = Make("SpecialAudio", V(0, 0), null, typeof(AudioSource), typeof(PoliceStation.SpecialAudio));
 			morobir.bloodStain.SetActive(false);
@@ -319,10 +320,10 @@ public class Scenes11Tests : Harness
 		Scene.state.Define("PoliceStation@MorobirGetsShot");
 		PoliceStation.MorobirInteract victim = morobir;
 		AudioSource ambient = Scene.ambiendSoundControl.audio, special = victim.specialAudio.GetComponent<AudioSource>();
-		bool died = false;
+		bool died = false, shot = false;
 		float stain = 0;
-		Tap(victim, watch: () => { if (victim != null) { died |= InState(victim, "Die"); stain = victim.bloodStain.renderer.material.color.a; } });
-		Assert.True(died && stain > 0.95f && !ambient.isPlaying);
+		Tap(victim, watch: () => { if (victim != null) { died |= InState(victim, "Die"); shot |= victim.audio.isPlaying; stain = victim.bloodStain.renderer.material.color.a; } });
+		Assert.True(died && shot && stain > 0.95f && !ambient.isPlaying);
 		Assert.Equal(0.4f, special.volume);
 		Assert.Equal("GeekHome", Scene.sceneName);
 		Tap(homeDoor);

@@ -212,7 +212,7 @@ public class Scenes12Tests : Harness, IDisposable
 		ProLab.MainDoorInteract door = Thing<ProLab.MainDoorInteract>("Lab Door", -1.5f, 0, W(outside, 0));
 		door.inLocation = W(outside, 0);
 		door.handle = Levels.Make("Handle", door.transform);
-		Clips(door.gameObject, "DoorOpen2");
+		Clips(door.gameObject, "DoorOpen2").events.Add(new AnimationEvent { clip = "DoorOpen2", time = 0.5f, functionName = "OnDoorOpen" });
 		door.gameObject.AddComponent<DoorSoundEvent>();
 	}
 
@@ -274,10 +274,7 @@ public class Scenes12Tests : Harness, IDisposable
 		Do(eye, choose: choose("GoOutside"));
 		Assert.True(Flat(Peter.transform.position, at("Outside2")) < 0.5f && floor.selectedNavigatorName == "Outside");
 
-		DoorSoundEvent sounds = Get<DoorSoundEvent>("Lab Door");
-		sounds.OnDoorOpen();
-		sounds.OnDoorClose();
-		InspectAndUse(sounds.GetComponent<ProLab.MainDoorInteract>(), "MainDoor");
+		InspectAndUse(Get<ProLab.MainDoorInteract>("Lab Door"), "MainDoor");
 		Assert.Equal("ProLab Reception", Scene.sceneName);
 		Assert.True(Scene.items.HasInInventory("IDCard"));
 		Assert.Empty(EngineHost.errors);

@@ -48,6 +48,22 @@ namespace UnityEngine
 		}
 	}
 
+	/// <summary>Host-facing, as an animation clip holds it: a call of a function, by name, on the scripts of the animated
+	/// object once the clip (for an Animator, the state) of that name has played for the given time.</summary>
+	public class AnimationEvent
+	{
+		public string clip, functionName;
+		public float time;
+
+		internal static void Fire(GameObject go, List<AnimationEvent> events, string clip, float from, float to)
+		{
+			foreach (AnimationEvent e in events)
+				if (e.clip == clip && e.time >= from && e.time < to)
+					foreach (MonoBehaviour b in go.components.OfType<MonoBehaviour>().Where(b => !b.destroyed).ToArray())
+						World.Send(b, e.functionName);
+		}
+	}
+
 	public class Animator : Behaviour
 	{
 		/// <summary>Host-facing: a state of a controller. It is entered from the controller's first state when its
@@ -87,6 +103,7 @@ namespace UnityEngine
 		/// GetBoneTransform(HumanBodyBones.RightHand) gives.</summary>
 		public State[] controller = personController;
 		public Transform rightHand;
+		public readonly List<AnimationEvent> events = new List<AnimationEvent>();
 
 		public Avatar avatar;
 		public bool animatePhysics;
@@ -217,6 +234,7 @@ namespace UnityEngine
 			State s = Current;
 			float before = time;
 			time += dt;
+			AnimationEvent.Fire(gameObject, events, s.name, before, time);
 			float step = s.length > 0 ? Mathf.Max(0, Mathf.Min(time, s.length) - before) : dt;
 			deltaRotation = Quaternion.Euler(0, Get("Direction") * s.turn * step, 0);
 			deltaPosition = transform.forward * s.forward * step + Vector3.up * s.rise * step;
@@ -247,14 +265,19 @@ namespace UnityEngine
 			foreach (Animator a in EngineHost.world.AllOfType(typeof(Animator), false))
 				if (a.enabled)
 					a.Advance(Time.deltaTime * a.speed);
+			foreach (Animation a in EngineHost.world.AllOfType(typeof(Animation), false))
+				a.Advance();
 		}
 	}
 
 	public class Animation : Behaviour
 	{
-		/// <summary>Host-facing: the clips this object holds, by name, with their lengths in seconds.</summary>
+		/// <summary>Host-facing: the clips this object holds, by name, with their lengths in seconds, and their events.</summary>
 		public readonly Dictionary<string, float> clips = new Dictionary<string, float>();
+		public readonly List<AnimationEvent> events = new List<AnimationEvent>();
 		double end = -1;
+		string playing;
+		float played;
 
 		public bool isPlaying
 		{
@@ -267,7 +290,20 @@ namespace UnityEngine
 			if (!clips.TryGetValue(animation, out length))
 				return false;
 			end = EngineHost.world.time + length;
+			playing = animation;
+			played = 0;
 			return true;
+		}
+
+		internal void Advance()
+		{
+			if (playing == null)
+				return;
+			float t = played + Time.deltaTime;
+			AnimationEvent.Fire(gameObject, events, playing, played, t);
+			played = t;
+			if (!isPlaying)
+				playing = null;
 		}
 	}
 
