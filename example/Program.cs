@@ -19,7 +19,11 @@ public static class Program
 
 	public static int Main(string[] args)
 	{
-		EngineHost.levelBuilder = Levels.Build;
+		EngineHost.levelBuilder = level =>
+		{
+			Console.WriteLine("[level \"" + level + "\" loaded]");
+			Levels.Build(level);
+		};
 		EngineHost.dataPath = Environment.GetEnvironmentVariable("CRAZY_SCIENTIST_DATA") ?? EngineHost.dataPath;
 		Console.WriteLine("Data folder: " + Application.persistentDataPath);
 		Application.LoadLevel("Main Menu");
