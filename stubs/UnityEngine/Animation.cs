@@ -59,8 +59,7 @@ namespace UnityEngine
 		{
 			foreach (AnimationEvent e in events)
 				if (e.clip == clip && e.time >= from && e.time < to)
-					foreach (MonoBehaviour b in go.components.OfType<MonoBehaviour>().Where(b => !b.destroyed).ToArray())
-						World.Send(b, e.functionName);
+					World.SendToObject(go, e.functionName);
 		}
 	}
 

@@ -147,6 +147,21 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>Sends a message to every script of an object, as Unity's SendMessage does.</summary>
+		internal static void SendToObject(GameObject go, string name, params object[] args)
+		{
+			foreach (MonoBehaviour b in go.components.OfType<MonoBehaviour>().Where(b => !b.destroyed).ToArray())
+				Send(b, name, args);
+		}
+
+		/// <summary>Sends a message to every started script that is still enabled and active when its turn comes.</summary>
+		void Broadcast(string name, Func<MonoBehaviour, bool> where = null)
+		{
+			foreach (MonoBehaviour b in LiveBehaviours().Where(b => b.started && (where == null || where(b))).ToArray())
+				if (b.enabled && b.gameObject.activeInHierarchy)
+					Send(b, name);
+		}
+
 		internal static bool HasMessage(MonoBehaviour b, string name)
 		{
 			return FindMessage(b.GetType(), name) != null;
@@ -172,20 +187,14 @@ namespace UnityEngine
 			foreach (GameObject go in clicks.ToArray())
 				global::UIEventListener.Click(go);
 			clicks.Clear();
-			foreach (MonoBehaviour b in LiveBehaviours().Where(b => b.started).ToArray())
-				if (b.enabled && b.gameObject.activeInHierarchy)
-					Send(b, "Update");
+			Broadcast("Update");
 			foreach (Coroutine c in coroutines.ToArray())
 				if (!c.stopped && !c.finished && !c.waitChild && !c.waitEndOfFrame && (c.waitUntil >= 0 ? time >= c.waitUntil - 1e-6 : c.waitFrame < frame))
 					Advance(c);
 			Animator.UpdateAll();
-			foreach (MonoBehaviour b in LiveBehaviours().Where(b => b.started).ToArray())
-				if (b.enabled && b.gameObject.activeInHierarchy)
-					Send(b, "LateUpdate");
-			foreach (MonoBehaviour b in LiveBehaviours().Where(b => b.started && b.GetComponent<Camera>() != null).ToArray())
-				Send(b, "OnPostRender");
-			foreach (MonoBehaviour b in LiveBehaviours().Where(b => b.started).ToArray())
-				Send(b, "OnGUI");
+			Broadcast("LateUpdate");
+			Broadcast("OnPostRender", b => b.GetComponent<Camera>() != null);
+			Broadcast("OnGUI");
 			EndOfFrame();
 		}
 

@@ -211,12 +211,6 @@ namespace UnityEngine
 			return false;
 		}
 
-		static void Tell(Collider to, string message, Collider other)
-		{
-			foreach (MonoBehaviour b in to.gameObject.components.OfType<MonoBehaviour>().ToArray())
-				World.Send(b, message, other);
-		}
-
 		/// <summary>Each frame: a collider with a Rigidbody that comes to touch a trigger collider sends OnTriggerEnter to both
 		/// objects' scripts (with the other collider); when it leaves, OnTriggerExit.</summary>
 		internal static void SimulateTriggers()
@@ -234,13 +228,13 @@ namespace UnityEngine
 						now.Add(new KeyValuePair<Collider, Collider>(trigger, body));
 			foreach (KeyValuePair<Collider, Collider> pair in now.Except(touching).ToArray())
 			{
-				Tell(pair.Key, "OnTriggerEnter", pair.Value);
-				Tell(pair.Value, "OnTriggerEnter", pair.Key);
+				World.SendToObject(pair.Key.gameObject, "OnTriggerEnter", pair.Value);
+				World.SendToObject(pair.Value.gameObject, "OnTriggerEnter", pair.Key);
 			}
 			foreach (KeyValuePair<Collider, Collider> pair in touching.Except(now).Where(p => live.Contains(p.Key) && live.Contains(p.Value)).ToArray())
 			{
-				Tell(pair.Key, "OnTriggerExit", pair.Value);
-				Tell(pair.Value, "OnTriggerExit", pair.Key);
+				World.SendToObject(pair.Key.gameObject, "OnTriggerExit", pair.Value);
+				World.SendToObject(pair.Value.gameObject, "OnTriggerExit", pair.Key);
 			}
 			touching = now;
 		}
