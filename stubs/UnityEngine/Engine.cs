@@ -99,6 +99,8 @@ namespace UnityEngine
 		internal readonly List<Coroutine> coroutines = new List<Coroutine>();
 		internal readonly List<Object> destroyQueue = new List<Object>();
 		internal readonly List<GameObject> clicks = new List<GameObject>();
+		/// <summary>The trigger and body colliders touching since the last frame.</summary>
+		internal HashSet<KeyValuePair<Collider, Collider>> touching = new HashSet<KeyValuePair<Collider, Collider>>();
 		internal string levelToLoad;
 		internal int frame;
 		internal double time, levelLoadTime;

@@ -172,9 +172,6 @@ namespace UnityEngine
 
 	public static class Physics
 	{
-		static World triggersWorld;
-		static HashSet<KeyValuePair<Collider, Collider>> touching = new HashSet<KeyValuePair<Collider, Collider>>();
-
 		static IEnumerable<Collider> Live()
 		{
 			return EngineHost.world.AllOfType(typeof(Collider), false).Cast<Collider>().Where(c => c.enabled);
@@ -215,17 +212,13 @@ namespace UnityEngine
 		/// objects' scripts (with the other collider); when it leaves, OnTriggerExit.</summary>
 		internal static void SimulateTriggers()
 		{
-			if (triggersWorld != EngineHost.world)
-			{
-				triggersWorld = EngineHost.world;
-				touching.Clear();
-			}
 			Collider[] live = Live().ToArray();
 			HashSet<KeyValuePair<Collider, Collider>> now = new HashSet<KeyValuePair<Collider, Collider>>();
 			foreach (Collider trigger in live.Where(c => c.isTrigger))
 				foreach (Collider body in live.Where(c => c.gameObject != trigger.gameObject && c.GetComponent<Rigidbody>() != null))
 					if (Overlap(trigger, body))
 						now.Add(new KeyValuePair<Collider, Collider>(trigger, body));
+			HashSet<KeyValuePair<Collider, Collider>> touching = EngineHost.world.touching;
 			foreach (KeyValuePair<Collider, Collider> pair in now.Except(touching).ToArray())
 			{
 				World.SendToObject(pair.Key.gameObject, "OnTriggerEnter", pair.Value);
@@ -236,7 +229,7 @@ namespace UnityEngine
 				World.SendToObject(pair.Key.gameObject, "OnTriggerExit", pair.Value);
 				World.SendToObject(pair.Value.gameObject, "OnTriggerExit", pair.Key);
 			}
-			touching = now;
+			EngineHost.world.touching = now;
 		}
 	}
 }
