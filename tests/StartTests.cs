@@ -99,6 +99,10 @@ public class StartTests : Harness
 		Assert.NotNull(EngineHost.Find("Panel/New Game"));
 
 		CallHandler("Panel/Load Game", 3);
+		Click("Camera/Slot1", 10);
+		Assert.Equal("Empty", EngineHost.Find("Camera/Slot1/Label").GetComponent<UILabel>().text);
+		Assert.True(EngineHost.Find("Music").GetComponent<AudioSource>().isPlaying);
+		Assert.Empty(EngineHost.errors);
 		Click("Camera/Slot2", 10);
 		Assert.Equal("HallRoom", Scene.sceneName);
 		Assert.Equal("Load Game", Scene.previousSceneName);

@@ -10,6 +10,7 @@ namespace LoadGame {
 				void Start() {
 						UIEventListener.Get(gameObject).onClick += OnButtonDown;
 						transform.FindChild("Label").GetComponent<UILabel>().text = FormatSavedGame("Save" + slotIndex + ".xml");
+						isEmpty = !File.Exists(CSSceneState.GetXmlPath("Save" + slotIndex + ".xml"));
 				}
 
 				public static string FormatSavedGame(string filename) {
