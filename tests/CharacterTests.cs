@@ -87,6 +87,15 @@ public class CharacterTests : Harness
 		Run(Peter.MoveTo(a), watch);
 		Assert.True(Flat(Peter.transform.position, a.transform.position) < 0.4f);
 		Assert.True(nearD < d.size && nearB > 2, "went by D, not the disabled B");
+		Vector3 spot = a.transform.position + new Vector3(0.3f, 0, 0.2f);
+		Run(Peter.RotateTowardsWithMatching(c.transform.position, spot));
+		Assert.True(Facing(c.transform.position) < 15 && Flat(Peter.transform.position, spot) < 0.05f);
+		EngineHost.Step(300);
+		spot = a.transform.position;
+		Vector3 last = Peter.transform.position;
+		float leap = 0;
+		Run(Peter.RotateTowardsWithMatching(b.transform.position, spot), () => { leap = Mathf.Max(leap, Flat(Peter.transform.position, last)); last = Peter.transform.position; });
+		Assert.True(Facing(b.transform.position) < 15 && Flat(Peter.transform.position, spot) < 0.05f && leap < 0.1f);
 
 		Vector3 before = Peter.transform.position;
 		Run(Peter.MoveTo(island));

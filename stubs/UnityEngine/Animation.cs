@@ -193,7 +193,7 @@ namespace UnityEngine
 			matchMask = weightMask.positionXYZWeight;
 			matchStart = startNormalizedTime;
 			matchEnd = targetNormalizedTime;
-			matchState = next ?? Current;
+			matchState = next ?? Transition() ?? Current;
 		}
 
 		public void InterruptMatchTarget(bool completeMatch)
