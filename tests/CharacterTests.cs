@@ -71,9 +71,10 @@ public class CharacterTests : Harness
 		EngineHost.Step(5);
 
 		float nearB = 99, nearD = 99;
+		bool footsteps = false;
 		Action watch = () => { nearB = Mathf.Min(nearB, Flat(Peter.transform.position, b.transform.position)); nearD = Mathf.Min(nearD, Flat(Peter.transform.position, d.transform.position)); };
-		Run(Peter.MoveTo(c), watch);
-		Assert.True(Flat(Peter.transform.position, c.transform.position) < 0.4f);
+		Run(Peter.MoveTo(c), () => { watch(); footsteps = footsteps || Peter.audio.isPlaying && Peter.audio.loop && Peter.audio.clip?.name == "FootstepsMale"; });
+		Assert.True(Flat(Peter.transform.position, c.transform.position) < 0.4f && footsteps);
 		Assert.True(nearB < b.size && nearD > 3, "went by B, not D");
 		Assert.True(Peter.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Base Layer.Idle"));
 

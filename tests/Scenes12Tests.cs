@@ -212,7 +212,7 @@ public class Scenes12Tests : Harness, IDisposable
 		ProLab.MainDoorInteract door = Thing<ProLab.MainDoorInteract>("Lab Door", -1.5f, 0, W(outside, 0));
 		door.inLocation = W(outside, 0);
 		door.handle = Levels.Make("Handle", door.transform);
-		Clips(door.gameObject, "DoorOpen2").events.Add(new AnimationEvent { clip = "DoorOpen2", time = 0.5f, functionName = "OnDoorOpen" });
+		Clips(door.gameObject, "DoorOpen2").events.Add(new AnimationEvent { clip = "DoorOpen2", time = 0, functionName = "OnDoorOpen" });
 		door.gameObject.AddComponent<DoorSoundEvent>();
 	}
 
@@ -274,7 +274,10 @@ public class Scenes12Tests : Harness, IDisposable
 		Do(eye, choose: choose("GoOutside"));
 		Assert.True(Flat(Peter.transform.position, at("Outside2")) < 0.5f && floor.selectedNavigatorName == "Outside");
 
-		InspectAndUse(Get<ProLab.MainDoorInteract>("Lab Door"), "MainDoor");
+		ProLab.MainDoorInteract door = Get<ProLab.MainDoorInteract>("Lab Door");
+		Do(door, item: "(Interact)Inspect");
+		Assert.True(Do(door, seen: () => door != null && door.audio.isPlaying));
+		Assert.True(Said("MainDoor/Inspect") && Said("MainDoor/Use"));
 		Assert.Equal("ProLab Reception", Scene.sceneName);
 		Assert.True(Scene.items.HasInInventory("IDCard"));
 		Assert.Empty(EngineHost.errors);
