@@ -232,7 +232,7 @@ public class Scenes10Tests : Harness
 		Assert.False(Scene.items.HasInInventory("Ink"));
 		Assert.True(Peter.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Base Layer.Faint"));
 		Enter("LaboratoryScene");
-		Assert.Equal(new[] { "Could not find conversation: Marker/FeelingDizzy" }, EngineHost.errors);
+		Assert.Empty(EngineHost.errors);
 	}
 
 	[Fact]

@@ -1,6 +1,5 @@
 // Liam's house (GeekHome, GeekLivingRoom, GeekSecretRoom) and the police station, played through as the game joins them.
 using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -160,9 +159,10 @@ public class Scenes11Tests : Harness
 		};
 	}
 
-	/// <summary>Taps the object as the player does (with the inspect tool first, if asked) and runs frames, calling watch
-	/// after each, until Peter is free again or another level has started.</summary>
-	static void Tap(CSInteractableObject o, bool inspect = false, Action watch = null)
+	/// <summary>Taps the object as the player does (with the inspect tool first, if asked) and runs frames, clicking the
+	/// option that reads the answer once the talk offers it and calling watch after each, until Peter is free again or
+	/// another level has started.</summary>
+	static void Tap(CSInteractableObject o, bool inspect = false, Action watch = null, string answer = null)
 	{
 		if (inspect)
 			Click("(Interact)Inspect", 1);
@@ -172,6 +172,9 @@ public class Scenes11Tests : Harness
 		{
 			Assert.True(i < 3000, o.name + " still busy");
 			EngineHost.Step();
+			foreach (UIButton option in Scene.conversationUI.optionButtons)
+				if (option.gameObject.activeSelf && option.transform.FindChild("Label").GetComponent<UILabel>().text == answer)
+					EngineHost.Click(option.gameObject);
 			if (watch != null)
 				watch();
 		}
@@ -202,8 +205,7 @@ public class Scenes11Tests : Harness
 		EngineHost.Step(80);
 		Assert.True(InState(geek, "Sit"));
 
-		Scene.state.Define("GeekHome@GiveHackDevice");
-		Tap(geek);
+		Tap(geek, answer: "Can you get me into a computer?");
 		Assert.True(Flat(Scene.mainCharacter, geek.location) < 0.4f);
 		Assert.True(Scene.items.HasInInventory("ComputerAccessDevice"));
 		Assert.True(Scene.state.IsDefined("GeekHome@HackDeviceGiven"));
@@ -229,8 +231,6 @@ public class Scenes11Tests : Harness
 		Assert.True(Scene.items.HasInInventory("Laxative"));
 		Assert.True(Scene.state.IsDefined("GeekHome@LaxativePicked"));
 
-		// The talk with the mother is where the player asks her to cut the power.
-		new Mono.Xml.SmallXmlParser().Parse(new StringReader("<conversations><conversation name='GeekMother/Talk'><define variable='GeekLivingRoom@ShutElectricity'/></conversation></conversations>"), Scene.conversationUI);
 		Tap(mother, true);
 		float nearPlug = 99;
 		Tap(mother, watch: () => nearPlug = Mathf.Min(nearPlug, Flat(mother, mother.unplugLocation)));
@@ -254,10 +254,11 @@ public class Scenes11Tests : Harness
 	public void GeekSecretRoomTheMeetingGivesTheFlashlightAndLiamSendsPeterBack()
 	{
 		Load("GeekHome");
-		Scene.state.Define("GeekHome@GoToGeekRoom");
-		Tap(geek);
+		Scene.state.Define("PoliceStation@MorobirGetsShot", "1"); // as a game saved after the shooting holds
+		Tap(geek, answer: "Morobir has been shot!");
 		Assert.Equal("GeekSecretRoom", Scene.sceneName);
 		Assert.False(Scene.state.IsDefined("GeekHome@GoToGeekRoom"));
+		Assert.True(Scene.state.IsDefined("GeekHome@DiscoverSecretRoom"));
 		Assert.True(Scene.mainCharacter.IsControlled() && rings.audio.isPlaying, "the teleport rings take over");
 		bool coneShown = false;
 		for (int i = 0; i < 300 && Scene.mainCharacter.IsControlled(); i++, EngineHost.Step())
@@ -272,22 +273,20 @@ public class Scenes11Tests : Harness
 		Assert.True(Scene.items.HasInInventory("LightSaber"));
 		Assert.False(saber.transform.parent.gameObject.activeSelf);
 
-		Scene.state.Define("GeekSecretRoom@Meeting");
-		Scene.state.Define("GeekSecretRoom@GiveFlashlight");
 		bool vaccineShown = false;
 		Tap(liam, true);
-		Tap(liam, watch: () => vaccineShown |= liam.vaccine.activeSelf);
+		Tap(liam, watch: () => vaccineShown |= liam.vaccine.activeSelf, answer: "Who are you meeting?");
 		Assert.True(vaccineShown && !liam.vaccine.activeSelf);
 		Assert.True(Scene.state.IsDefined("GeekSecretRoom@MeetingOver"));
 		Assert.True(Flat(Scene.mainCharacter, liam.peterFrogStandDuringMeeting) < 0.4f);
+		Assert.False(Scene.items.HasInInventory("Flashlight"));
+		Tap(liam, answer: "I will need a light.");
 		Assert.True(Scene.items.HasInInventory("Flashlight"));
 
-		Scene.state.Define("GeekSecretRoom@Exit");
-		Tap(liam);
+		Tap(liam, answer: "Take me back.");
 		Assert.Equal("GeekHome", Scene.sceneName);
 		Assert.False(Scene.state.IsDefined("GeekSecretRoom@Exit"));
-		Scene.state.Define("GeekHome@GoToGeekRoom");
-		Tap(geek);
+		Tap(geek, answer: "Morobir has been shot!");
 		Assert.Equal("GeekSecretRoom", Scene.sceneName);
 		Assert.False(saber.transform.parent.gameObject.activeSelf, "the lightsaber stays taken");
 		Assert.Empty(EngineHost.errors);
@@ -300,9 +299,10 @@ public class Scenes11Tests : Harness
 		TapProps();
 		Tap(woman, true);
 		Tap(morobir, true);
+		Tap(morobir);
+		Assert.True(morobir.gameObject.activeSelf && !Scene.state.IsDefined("PoliceStation@MorobirGetsShot"), "not before the woman has involved him");
 		Vector3 leftDoor = policeDoor.leftDoor.transform.position;
 
-		Scene.state.Define("PoliceStation@MorobirGetsInvolved");
 		bool slapped = false;
 		float morobirNear = 99, doorOpen = 0;
 		Tap(woman, watch: () =>
@@ -317,7 +317,6 @@ public class Scenes11Tests : Harness
 		EngineHost.Step(150);
 		Assert.True(Flat(morobir, woman.morobirStandLocation) < 0.4f);
 
-		Scene.state.Define("PoliceStation@MorobirGetsShot");
 		PoliceStation.MorobirInteract victim = morobir;
 		AudioSource ambient = Scene.ambiendSoundControl.audio, special = victim.specialAudio.GetComponent<AudioSource>();
 		bool died = false, shot = false;

@@ -117,7 +117,7 @@ public class Scenes12Tests : Harness, IDisposable
 	{
 		Load("ProLab Reception");
 		Until(() => bottle.activeSelf);
-		Assert.True(Said("Intro/WhatAreYouDoing") && Said("Nervous") && Peter.IsControlled());
+		Assert.True(Said("Intro/WhatAreYouDoing") && Scene.state.IsDefined("ProlabReception@Intro") && Said("Nervous") && Peter.IsControlled());
 		Until(() => !bottle.activeSelf && !Peter.IsControlled());
 		Assert.True(Said("Nervous2"));
 	}
@@ -222,7 +222,6 @@ public class Scenes12Tests : Harness, IDisposable
 		Load("ProLab");
 		Scene.items.AddToInventory("Crowbar");
 		Scene.itemsUI.UpdateItems();
-		Scene.state.Define("Prolab@VaccineExperiment");
 		MoveToInteractEx floor = Get<MoveToInteractEx>("Floor");
 		Transform tube = EngineHost.Find("Tube").transform;
 		Func<string, Vector3> at = name => EngineHost.Find(name).transform.position;

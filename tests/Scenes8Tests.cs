@@ -273,14 +273,11 @@ public class Scenes8Tests : Harness
 
 		Act(shotCabinetDoor, "Inspect");
 		Act(fox, "Inspect");
-		Act(fox, "TalkTo");
 		Assert.True(fox.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Base Layer.Sit"));
-		Assert.Equal("CabinetAfterShooting", Scene.sceneName);
 		Act(shotCabinetDoor, "Use");
 		Assert.Equal("HallRoomAfterShooting", Scene.sceneName);
 		Act(shotFoxDoor, "Use");
 
-		Scene.state.Define("Cabinet@WallWalkSequence");
 		Act(fox, "TalkTo");
 		Assert.Equal("HallRoomAfterShooting", Scene.sceneName);
 		Assert.True(wallWalk.gameObject.activeSelf && wallWalk.renderer.enabled);

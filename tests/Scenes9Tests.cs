@@ -202,7 +202,6 @@ public class Scenes9Tests : Harness
 		Assert.True(Scene.items.HasInInventory("JanitorKey"));
 		Give("Laxative", "Vodka");
 		Assert.Contains("MixWithLaxativeWhenEmptyFail", Tap(O("Coffee"), "Laxative"));
-		Scene.state.Define("School1stFloor@CookTryAddCoffee", "1"); // as the cook's talk does
 		Tap(O("Cook"), "TalkTo");
 		Assert.True(EngineHost.Find("Contents").activeSelf);
 		Tap(O("Coffee"), "Laxative");
