@@ -101,6 +101,10 @@ public class CharacterTests : Harness
 		Vector3 before = Peter.transform.position;
 		Run(Peter.MoveTo(island));
 		Assert.Equal(before, Peter.transform.position);
+		a.waypointEnabled = false;
+		nearD = 99;
+		Run(Peter.MoveTo(c), watch);
+		Assert.True(Flat(Peter.transform.position, c.transform.position) < 0.4f && nearD > 3, "set off from C, not from the disabled A");
 
 		Assert.True(Peter.TryAllocateControl());
 		Assert.False(Peter.TryAllocateControl());
@@ -242,7 +246,7 @@ public class CharacterTests : Harness
 	{
 		Levels.GameScene("Labyrinth");
 		CSWaypointNavigator hall = Levels.Make("Hall", null).AddComponent<CSWaypointNavigator>();
-		CSWaypoint d = Waypoint(hall, "D", 6, 0), c = Waypoint(hall, "C", 4, 0, d), b = Waypoint(hall, "B", 2, 0, c), a = Waypoint(hall, "A", 0, 0, b);
+		CSWaypoint d = Waypoint(hall, "D", 6, 0), c = Waypoint(hall, "C", 4, 0, d, null), b = Waypoint(hall, "B", 2, 0, c), a = Waypoint(hall, "A", 0, 0, b);
 		MoveToInteractEx floor = Levels.Make("Floor", null, typeof(BoxCollider)).AddComponent<MoveToInteractEx>();
 		floor.navigators = new[] { hall };
 		Peter.transform.rotation = Quaternion.Euler(0, 90, 0);

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -10,6 +11,7 @@ public class ConversationTests : Harness, IDisposable
 {
 	readonly string resources = Path.Combine(Path.GetTempPath(), "cs-res-" + Guid.NewGuid().ToString("N"));
 	readonly string gameResources = EngineHost.resourcesPath;
+	readonly CultureInfo culture = CultureInfo.CurrentCulture;
 
 	public ConversationTests()
 	{
@@ -19,6 +21,7 @@ public class ConversationTests : Harness, IDisposable
 	void IDisposable.Dispose()
 	{
 		EngineHost.resourcesPath = gameResources;
+		CultureInfo.CurrentCulture = culture;
 		Directory.Delete(resources, true);
 		Dispose();
 	}
@@ -73,12 +76,13 @@ public class ConversationTests : Harness, IDisposable
 	public void LinesPlayInOrderInSpeakerColourForTheirDurationAndAClickSkips()
 	{
 		Write("TestRoom", "<conversations><conversation name='Hello'>" +
-			"<sequence speaker='Emma' text='Hi' duration='1' canSkip='false'/><sequence speaker='Peter Frog' text='Long'/>" +
+			"<sequence speaker='Emma' text='Hi' duration='1.0' canSkip='false'/><sequence speaker='Peter Frog' text='Long'/>" +
 			"<sequence text='Said' audio='Said'/><sequence text='Bye' duration='5'/>" +
 			"</conversation></conversations>", "Hi=Hello there", "Long=Twelve chars", "Said=Said", "Bye=Bye");
 		byte[] wave = new byte[44 + 8000];
 		BitConverter.GetBytes(8000).CopyTo(wave, 28);
 		File.WriteAllBytes(Path.Combine(resources, "TestRoom", "English", "Said.wav"), wave);
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
 		Load("TestRoom");
 		Assert.False(Subtitle.enabled);
 		Assert.Equal(new[] { "Hello there", "Twelve chars", "Said", "Bye" }, Scene.conversationUI.GetSubtitles("Hello"));
@@ -148,6 +152,7 @@ public class ConversationTests : Harness, IDisposable
 			"<sequence id='a1' text='l1'/><sequence id='a3' text='l3'/>" +
 			"</conversation></conversations>", "o1= One ", "o2=Two", "o3=Three", "o4=Four", "o5=Five", "o6=Six", "o7=Seven", "l1=Line one", "l3=Line three");
 		Load("TestRoom");
+		Scene.ambiendSoundControl = null;
 		Scene.conversationUI.Play("Ask", "Owner");
 		EngineHost.Step(3);
 		UIButton[] buttons = Scene.conversationUI.optionButtons;

@@ -93,6 +93,13 @@ public class InterfaceTests : Harness
 		Assert.Empty(vase.done);
 		Assert.False(Scene.interactUI.panel.gameObject.activeSelf);
 		Assert.False(Scene.mainCharacter.IsControlled());
+
+		// Pressed away from every tag, released on one: that object's menu opens.
+		Tap(Camera.main.WorldToScreenPoint(new Vector3(1.68f, 1, 0.5f)));
+		Touch(new Vector3(900, 700, 0), TouchPhase.Began);
+		Touch(At(vase), TouchPhase.Ended);
+		EngineHost.Step(10);
+		Assert.True(Scene.interactUI.panel.gameObject.activeSelf);
 		Assert.Empty(EngineHost.errors);
 	}
 
@@ -261,6 +268,21 @@ public class InterfaceTests : Harness
 		panel.clipRange = new Vector4(1000, 0, panel.clipRange.z, 64);
 		EngineHost.Step();
 		Assert.Equal(slack, panel.clipRange.x, 3);
+
+		// On a screen 1080 pixels tall the panel still spans all the items.
+		float content = panel.clipRange.z;
+		EngineHost.screenWidth = 1440;
+		EngineHost.screenHeight = 1080;
+		try
+		{
+			Scene.itemsUI.UpdateItems();
+			Assert.Equal(content, panel.clipRange.z);
+		}
+		finally
+		{
+			EngineHost.screenWidth = 1024;
+			EngineHost.screenHeight = 768;
+		}
 	}
 
 	[Fact]

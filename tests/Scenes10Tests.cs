@@ -1,4 +1,6 @@
 // The laboratory, its flashback, the secret lab, the labyrinth and the water supply centre, played through.
+using System;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -171,6 +173,19 @@ public class Scenes10Tests : Harness
 		Combine(cupA, cupB);
 		Assert.False(cupB.handkerchief.activeSelf);
 		Lab.BunsenBurnerInteract burner = Get<Lab.BunsenBurnerInteract>("BunsenBurner");
+		TextWriter console = Console.Out;
+		StringWriter log = new StringWriter();
+		Console.SetOut(log);
+		try
+		{
+			Click("(Interact)Inspect");
+			Tap(burner);
+		}
+		finally
+		{
+			Console.SetOut(console);
+		}
+		Assert.Contains("Playing conversation: BunsenBurner/Inspect", log.ToString());
 		Tap(burner);
 		Combine(cupB, burner);
 		Assert.True(burner.flame.activeSelf);

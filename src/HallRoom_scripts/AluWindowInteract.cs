@@ -26,7 +26,7 @@ namespace HallRoom
 				yield return mainCharacter.MoveTo(location);
 				yield return mainCharacter.RotateTowards(targetHandle, 0);
 
-				yield return mainCharacter.PickUp(gameObject);
+				yield return mainCharacter.PickUp(targetHandle);
 				yield return conversationUI.Play("Window2ndFloor/Use", gameObject);
 			}
 			else if(action==CSInteractableActions.UseWith)

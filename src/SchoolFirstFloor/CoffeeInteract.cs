@@ -158,8 +158,8 @@ namespace SchoolFirstFloor
 					yield return mainCharacter.Grab(this.gameObject, transform.FindChild("GrabAnchor").transform.position - transform.position);
 					yield return mainCharacter.MoveTo(location);
 					yield return mainCharacter.Place(startPosition, null, false);
+					coffeeState = CoffeeState.Empty;
 				}
-				coffeeState = CoffeeState.Empty;
 				yield return null;
  			}
 			else

@@ -98,13 +98,14 @@ public class CSConversationsUI : MonoBehaviour, Mono.Xml.SmallXmlParser.IContent
 
     public Condition(string statement) {
       statement = statement.Trim();
-      if (statement.Contains("&&")) {
+      int or = statement.IndexOf("||");
+      if (statement.Contains("&&") && (or < 0 || statement.IndexOf("&&") < or)) {
 	int i = statement.IndexOf("&&");
 	nextCondition = new Condition(statement.Substring(i + 2));
 	nextConditionMergeOp = "&&";
 	statement = statement.Substring(0, i);
       } 
-      else if (statement.Contains(";;")) {
+      else if (statement.Contains(";;") && (or < 0 || statement.IndexOf(";;") < or)) {
 	int i = statement.IndexOf(";;");
 	nextCondition = new Condition(statement.Substring(i + 2));
 	nextConditionMergeOp = "&&";
@@ -375,13 +376,15 @@ public class CSConversationsUI : MonoBehaviour, Mono.Xml.SmallXmlParser.IContent
 	UIEventListener.Get(button.gameObject).onClick += this.OnButtonClicked;
       }
 
-      context.scene.StartCoroutine(context.scene.ambiendSoundControl.FadeIn());
+      if (context.scene.ambiendSoundControl != null)
+	context.scene.StartCoroutine(context.scene.ambiendSoundControl.FadeIn());
       // Wait until the option is chosen
       while (this.whichClicked < 0) {
 	yield return null;
       }
 
-      context.scene.StartCoroutine(context.scene.ambiendSoundControl.FadeOut());
+      if (context.scene.ambiendSoundControl != null)
+	context.scene.StartCoroutine(context.scene.ambiendSoundControl.FadeOut());
       for (int i = 0; i < available.Count; ++i) {
 	UIButton button = context.optionButtons[i];
 	button.gameObject.SetActive(false);
@@ -515,7 +518,7 @@ public class CSConversationsUI : MonoBehaviour, Mono.Xml.SmallXmlParser.IContent
       }
 
       if (attrs.GetValue("duration") != null) {
-	sequence.duration = System.Single.Parse(attrs.GetValue("duration"));
+	sequence.duration = System.Single.Parse(attrs.GetValue("duration"), System.Globalization.CultureInfo.InvariantCulture);
       }
 
       if (attrs.GetValue("canSkip") != null) {

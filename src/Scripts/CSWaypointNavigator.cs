@@ -107,7 +107,7 @@ public class CSWaypointNavigator : MonoBehaviour
 			for (int i=0;i<connections.Length;i++)
 			{
 				CSWaypoint o = connections[i];
-				if (!o.waypointEnabled) continue; //no go!
+				if (o == null || !o.waypointEnabled) continue; //no go!
 
 				float dist = (o.transform.position - next.waypoint.transform.position).magnitude;
 			
@@ -172,7 +172,7 @@ public class CSWaypointNavigator : MonoBehaviour
 		if (path.Count == 0) return null;
 
 		CSWaypoint best = path [0];
-		float bdist = (path [0].transform.position - position).sqrMagnitude;
+		float bdist = path [0].waypointEnabled ? (path [0].transform.position - position).sqrMagnitude : float.MaxValue;
 
 		for (int i=1;i<path.Count;i++)
 		{
@@ -239,7 +239,7 @@ public class CSWaypointNavigator : MonoBehaviour
 			for (int i=0;i<test.connections.Length;i++)
 			{
 				CSWaypoint second = test.connections[i];
-				if (!second.waypointEnabled) continue;
+				if (second == null || !second.waypointEnabled) continue;
 
 				Vector2 r;
 				float dist = ClosestPointOnLine(ToVec2Proj (test.transform.position), ToVec2Proj (second.transform.position), p, out r);

@@ -99,7 +99,7 @@ public class CSItemsUI : MonoBehaviour {
 			width = mainCamera.pixelWidth - 2;
 		}
 		if(mainCamera.pixelHeight >= 1080) {
-			width = 1070f * mainCamera.pixelWidth / mainCamera.pixelHeight;
+			width = Mathf.Max(width, 1070f * mainCamera.pixelWidth / mainCamera.pixelHeight);
 		}
 		print("Panel width " + width.ToString());
 		panel.clipRange = new Vector4(0, 0, width, 64);

@@ -20,10 +20,12 @@ public class CSUIItem : MonoBehaviour {
 	}
 	
 	public void OnItemSelected() {
+		StopAllCoroutines();
 		StartCoroutine(OnItemSelectedAnimation());
 	}
 	
 	public void OnItemDeselected() {
+		StopAllCoroutines();
 		StartCoroutine(OnItemDeselectedAnimation());
 	}
 	
@@ -38,6 +40,8 @@ public class CSUIItem : MonoBehaviour {
 			t += Time.deltaTime;
 			yield return null;
 		}
+		transform.localScale = Vector3.Scale(lScale, scale);
+		transform.localPosition = lPosition + displace;
 	}
 	
 	private IEnumerator OnItemDeselectedAnimation() {

@@ -37,7 +37,7 @@ namespace LaboratoryRoom
 			{
 				yield return mainCharacter.MoveTo(inspectLocation);
 				yield return mainCharacter.RotateTowards(gameObject, 0f);
-				yield return conversationUI.Play("BunserBurner/Inspect", gameObject);
+				yield return conversationUI.Play("BunsenBurner/Inspect", gameObject);
 			}
 			else if (action == CSInteractableActions.Use)
 			{

@@ -668,7 +668,7 @@ public class CSCharacterController : MonoBehaviour {
 		thisPos.y = whichPos.y;
 		float depth =  Vector3.Distance(thisPos,whichPos);
 			
-		animator.SetFloat("PickUpHeight", (whichPos.y + offset.y)*100);
+		animator.SetFloat("PickUpHeight", whichPos.y*100);
 		animator.SetFloat("PickUpDepth", depth);
 		
 		while(animator.GetCurrentAnimatorStateInfo(0).nameHash == idleState) {
@@ -736,7 +736,7 @@ public class CSCharacterController : MonoBehaviour {
 		
 		print("Depth:" + depth.ToString());
 			
-		animator.SetFloat("PickUpHeight", (whichPos.y + offset.y)*100);
+		animator.SetFloat("PickUpHeight", whichPos.y*100);
 		animator.SetFloat("PickUpDepth", depth);
 		
 		while(animator.GetCurrentAnimatorStateInfo(0).nameHash == idleState) {

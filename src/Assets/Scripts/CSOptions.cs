@@ -17,7 +17,7 @@ public class CSOptions
             musicVolume = PlayerPrefs.GetFloat("Options/musicVolume");
         if (PlayerPrefs.HasKey("Options/subtitles"))
             subtitles = PlayerPrefs.GetInt("Options/subtitles") == 0 ? false : true;
-        if (PlayerPrefs.HasKey("Options/subtitles"))
+        if (PlayerPrefs.HasKey("Options/useFastRotations"))
             useFastRotations = PlayerPrefs.GetInt("Options/useFastRotations") == 0 ? false : true;
         if (PlayerPrefs.HasKey("Options/pixelMissPenalty"))
             pixelMissPenalty = PlayerPrefs.GetFloat("Options/pixelMissPenalty");

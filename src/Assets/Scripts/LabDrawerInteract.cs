@@ -102,6 +102,7 @@ namespace LaboratoryRoom
 						t += Time.deltaTime;
 						yield return null;
 					}
+					transform.position = pInitial;
 				}
 				else
 				{

@@ -488,6 +488,7 @@ namespace LaboratoryRoom
 				cameraControl.distance = baseDistance * (2f - t);
 				yield return null;
 			}
+			cameraControl.distance = baseDistance;
 			
 			scene.state.Define("LaboratoryScene@AsistantEntered", "1");
 			

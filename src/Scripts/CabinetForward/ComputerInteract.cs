@@ -48,6 +48,10 @@ namespace CabinetForward
 					scene.state.Define("CabinetForward@insertedHackDevice", "1");
 					yield return conversationUI.Play("XComputer/AccessDeviceAdded", gameObject);
 				}
+				else
+				{
+					yield return conversationUI.Play("Unknown", gameObject);
+				}
 			}
 			else
 			{

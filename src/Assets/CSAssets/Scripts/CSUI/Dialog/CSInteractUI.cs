@@ -220,8 +220,8 @@ public class CSInteractUI : MonoBehaviour
 			int idClosest;
 			CSInteractableObject clicked = AcquireClosestObject(pressPosition, out sqrMagnitude, out idClosest);
 			//Check if this is the initial mouse up of a drag, and if so stop the selection process. Also dont re do selection if we've already done the first drag
-			if (scene.itemsUI.combineFirstObject == null &&
-			    (((dragObject != null && dragObject != clicked) ||
+			if (scene.itemsUI.combineFirstObject == null && dragObject != null &&
+			    ((dragObject != clicked ||
 			      (dragTouchDownPosition - pressPosition).magnitude > scene.options.pixelMissPenalty)))
 			{
 				List<CSInteractableObject> aquired = GetAllHitsOnTouch(pressPosition);
