@@ -277,6 +277,9 @@ public class InterfaceTests : Harness
 		{
 			Scene.itemsUI.UpdateItems();
 			Assert.Equal(content, panel.clipRange.z);
+			EngineHost.screenWidth = 1920;
+			Scene.itemsUI.UpdateItems();
+			Assert.Equal(1070f * 1920 / 1080, panel.clipRange.z, 3);
 		}
 		finally
 		{

@@ -95,11 +95,11 @@ public class CSItemsUI : MonoBehaviour {
 		
 		float width = 74 * activeItems.Count + 40 + 74 * options.Count;
 		print("Panel width " + width.ToString() + " " + mainCamera.pixelWidth);
-		if(width < mainCamera.pixelWidth - 2) {
+		if(width < mainCamera.pixelWidth - 2 && mainCamera.pixelHeight < 1080) {
 			width = mainCamera.pixelWidth - 2;
 		}
-		if(mainCamera.pixelHeight >= 1080) {
-			width = Mathf.Max(width, 1070f * mainCamera.pixelWidth / mainCamera.pixelHeight);
+		if(mainCamera.pixelHeight >= 1080 && width < 1070f * mainCamera.pixelWidth / mainCamera.pixelHeight) {
+			width = 1070f * mainCamera.pixelWidth / mainCamera.pixelHeight;
 		}
 		print("Panel width " + width.ToString());
 		panel.clipRange = new Vector4(0, 0, width, 64);
