@@ -7,13 +7,13 @@ using UnityEngine;
 using Xunit;
 using Reception = ProLabReception;
 
-public class Scenes12Tests : Harness, IDisposable
+public class ProLabMapAndCreditsTests : Harness, IDisposable
 {
 	readonly StringWriter log = new StringWriter();
 	readonly TextWriter console = Console.Out;
 	GameObject bottle;
 
-	public Scenes12Tests()
+	public ProLabMapAndCreditsTests()
 	{
 		Console.SetOut(log);
 		scenes["ProLab Reception"] = ReceptionLevel;

@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class Scenes7Tests : Harness
+public class TutorialScenesTests : Harness
 {
 	static CSCharacterController Peter => Scene.mainCharacter;
 

@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 using Lab = LaboratoryRoom;
 
-public class Scenes10Tests : Harness
+public class LaboratorySecretLabAndLabyrinthTests : Harness
 {
 	static CSCharacterController Peter => Scene.mainCharacter;
 

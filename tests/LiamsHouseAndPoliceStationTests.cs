@@ -3,7 +3,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-public class Scenes11Tests : Harness
+public class LiamsHouseAndPoliceStationTests : Harness
 {
 	GeekHome.GeekInteract geek;
 	GeekHome.DoorInteract homeDoor;
@@ -44,7 +44,7 @@ public class Scenes11Tests : Harness
 		return a;
 	}
 
-	public Scenes11Tests()
+	public LiamsHouseAndPoliceStationTests()
 	{
 		scenes["GeekHome"] = () =>
 		{

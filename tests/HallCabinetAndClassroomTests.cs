@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-public class Scenes8Tests : Harness
+public class HallCabinetAndClassroomTests : Harness
 {
 	static CSCharacterController Peter => Scene.mainCharacter;
 
@@ -19,7 +19,7 @@ public class Scenes8Tests : Harness
 	CabinetAfterShooting.DoorInteract shotCabinetDoor;
 	CabinetAfterShooting.ProfessorFoxInteract fox;
 
-	public Scenes8Tests()
+	public HallCabinetAndClassroomTests()
 	{
 		scenes["HallRoomForward"] = scenes["HallroomForward"] = () =>
 		{

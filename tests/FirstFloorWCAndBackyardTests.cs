@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 using SchoolFirstFloor;
 
-public class Scenes9Tests : Harness
+public class FirstFloorWCAndBackyardTests : Harness
 {
 	static CSCharacterController Peter => Scene.mainCharacter;
 
@@ -92,7 +92,7 @@ public class Scenes9Tests : Harness
 		EngineHost.Step(frames);
 	}
 
-	public Scenes9Tests()
+	public FirstFloorWCAndBackyardTests()
 	{
 		scenes["School1stFloor"] = () =>
 		{
