@@ -122,16 +122,16 @@ namespace GeekSecretRoom
 		IEnumerator MoveRingUp(int index)
 		{
 			GameObject ring = rings[index];
-			Vector3 endPosition = ring.transform.position;
+			Vector3 startPosition = ring.transform.position;
 			
 			float t=0;
 			while(t<1)
 			{
-				ring.transform.position = endPosition + new Vector3(0,height*t*t,0);
+				ring.transform.position = startPosition + new Vector3(0,height*t*t,0);
 				t += Time.deltaTime; 
 				yield return null;
 			}
-			ring.transform.position = endPosition + new Vector3(0,height,0);
+			ring.transform.position = startPosition + new Vector3(0,height,0);
 			ringsDown[index] = false;
 			ring.SetActive(false);
 

@@ -16,12 +16,12 @@ public class CSCameraWaypoint : MonoBehaviour
 	void OnDrawGizmosSelected()
 	{
 		Gizmos.color = Color.yellow; //cameras are yellow!
-		float frustumHeight = 60; //field of view in degrees
+		float fieldOfView = 60; //field of view in degrees
 		float distance = 5; //far plane distance
 		float near = .1f;
 		Matrix4x4 temp = Gizmos.matrix;
 		Gizmos.matrix = Matrix4x4.TRS(cameraLocation.position,  Quaternion.LookRotation(transform.position-cameraLocation.position), Vector3.one);
-		Gizmos.DrawFrustum(Vector3.zero, frustumHeight, distance, near, 4/3F);
+		Gizmos.DrawFrustum(Vector3.zero, fieldOfView, distance, near, 4/3F);
 		Gizmos.matrix = temp;
 	}
 }

@@ -5,9 +5,9 @@ public class Coroutiner
 {
     public static Coroutine StartCoroutine(IEnumerator iterationResult)
     {
-        GameObject navigator = new GameObject("Coroutiner");
-        Object.DontDestroyOnLoad(navigator);
-        CoroutinerInstance wrapper = navigator.AddComponent(typeof(CoroutinerInstance)) as CoroutinerInstance;
+        GameObject coroutinerObject = new GameObject("Coroutiner");
+        Object.DontDestroyOnLoad(coroutinerObject);
+        CoroutinerInstance wrapper = coroutinerObject.AddComponent(typeof(CoroutinerInstance)) as CoroutinerInstance;
         return wrapper.ProcessWork(iterationResult);
     }
 }

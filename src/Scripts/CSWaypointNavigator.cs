@@ -58,9 +58,9 @@ public class CSWaypointNavigator : MonoBehaviour
 	void AddToHeap(List<WaypointWithTag> list, WaypointWithTag wp)
 	{
 		//quick bin search
-		int o = list.BinarySearch (wp);
-		if (o < 0) o = ~o; //get the actual index
-		list.Insert (o, wp);
+		int index = list.BinarySearch (wp);
+		if (index < 0) index = ~index; //get the actual index
+		list.Insert (index, wp);
 	}
 
 	//build a shortest path
@@ -106,13 +106,13 @@ public class CSWaypointNavigator : MonoBehaviour
 			CSWaypoint[] connections = next.waypoint.connections;
 			for (int i=0;i<connections.Length;i++)
 			{
-				CSWaypoint o = connections[i];
-				if (o == null || !o.waypointEnabled) continue; //no go!
+				CSWaypoint neighbour = connections[i];
+				if (neighbour == null || !neighbour.waypointEnabled) continue; //no go!
 
-				float dist = (o.transform.position - next.waypoint.transform.position).magnitude;
+				float dist = (neighbour.transform.position - next.waypoint.transform.position).magnitude;
 			
 				//find this waypoint in the current list
-				WaypointWithTag p = unvisited.Find((WaypointWithTag obj)=>{return obj.waypoint == o;});
+				WaypointWithTag p = unvisited.Find((WaypointWithTag obj)=>{return obj.waypoint == neighbour;});
 
 				if (p != null)
 				{
@@ -131,7 +131,7 @@ public class CSWaypointNavigator : MonoBehaviour
 				{
 					//no estimate -> make estimate
 					p = new WaypointWithTag();
-					p.waypoint = o;
+					p.waypoint = neighbour;
 					p.previous = next;
 					p.distance = (next.distance + dist);
 					p.hDistance = p.distance + (next.waypoint.transform.position - end.transform.position).magnitude;

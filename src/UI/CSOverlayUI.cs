@@ -55,8 +55,8 @@ public class CSOverlayUI : MonoBehaviour {
 		while(t < time) {
 			yield return null;
 			t += Time.deltaTime;
-			float opp = Mathf.Clamp01(t / time);
-			float alpha = opp * opp;
+			float progress = Mathf.Clamp01(t / time);
+			float alpha = progress * progress;
 			label.alpha = alpha;
 			background.alpha = alpha;
 		}
@@ -79,8 +79,8 @@ public class CSOverlayUI : MonoBehaviour {
 		while(t < time) {
 			yield return null;
 			t += Time.deltaTime;
-			float opp = Mathf.Clamp01(t / time);
-			float alpha = 1f - Mathf.Sqrt(opp);
+			float progress = Mathf.Clamp01(t / time);
+			float alpha = 1f - Mathf.Sqrt(progress);
 			label.alpha = alpha;
 			background.alpha = alpha;
 		}

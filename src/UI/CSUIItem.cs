@@ -33,9 +33,9 @@ public class CSUIItem : MonoBehaviour {
 		TweenColor.Begin(tweenTarget, 0.1f, new Color(51f/255f, 127f/255f, 1f, 1f));
 		float t = 0;
 		while(t < inTime) {
-			Vector3 llScale = lScale;
-			llScale.Scale(scale);
-			transform.localScale = Vector3.Lerp(lScale, llScale, t / inTime);
+			Vector3 selectedScale = lScale;
+			selectedScale.Scale(scale);
+			transform.localScale = Vector3.Lerp(lScale, selectedScale, t / inTime);
 			transform.localPosition = Vector3.Lerp(lPosition, lPosition + displace, t / inTime);
 			t += Time.deltaTime;
 			yield return null;
@@ -48,9 +48,9 @@ public class CSUIItem : MonoBehaviour {
 		TweenColor.Begin(tweenTarget, 0.1f, new Color(1f, 1f, 1f, 1f));
 		float t = 0;
 		while(t < outTime) {
-			Vector3 llScale = lScale;
-			llScale.Scale(scale);
-			transform.localScale = Vector3.Lerp(llScale, lScale, t / outTime);
+			Vector3 selectedScale = lScale;
+			selectedScale.Scale(scale);
+			transform.localScale = Vector3.Lerp(selectedScale, lScale, t / outTime);
 			transform.localPosition = Vector3.Lerp(displace + lPosition, lPosition, t / outTime);
 			t += Time.deltaTime;
 			yield return null;

@@ -367,9 +367,9 @@ public class CSCharacterController : MonoBehaviour {
 				continue;
 			
 			Vector2 delta = pp - CSWaypointNavigator.ToVec2Proj(position);
-			float distance = delta.magnitude;
-			if(distance < bestDistance) {
-				bestDistance = distance;
+			float distanceToLine = delta.magnitude;
+			if(distanceToLine < bestDistance) {
+				bestDistance = distanceToLine;
 				bestMatch = target.connections[i];
 				bestProjectedPosition = pp;
 			}

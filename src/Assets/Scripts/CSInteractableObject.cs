@@ -44,14 +44,14 @@ public abstract class CSInteractableObject : MonoBehaviour
         {
             if (fieldInfo.IsDefined(typeof(StateVariableAttribute), false))
             {
-                StringBuilder val = new StringBuilder();
-                val.Append(scene.sceneName);
-                val.Append("@");
-                val.Append(name);
-                val.Append(":");
-                val.Append(fieldInfo.Name);
-                print("Loading value " + val.ToString());
-                string sval = scene.state.Get(val.ToString());
+                StringBuilder key = new StringBuilder();
+                key.Append(scene.sceneName);
+                key.Append("@");
+                key.Append(name);
+                key.Append(":");
+                key.Append(fieldInfo.Name);
+                print("Loading value " + key.ToString());
+                string sval = scene.state.Get(key.ToString());
                 if (sval == null) continue;
                 Type ftype = fieldInfo.FieldType;
                 if (ftype == typeof(string))
@@ -68,7 +68,7 @@ public abstract class CSInteractableObject : MonoBehaviour
                 else if (ftype == typeof(bool))
                     fieldInfo.SetValue(this, bool.Parse(sval));
                 else
-                    throw new Exception("Cannot Parse " + val.ToString() + ", unrecognised type");
+                    throw new Exception("Cannot Parse " + key.ToString() + ", unrecognised type");
             }
         }
     }
@@ -81,14 +81,14 @@ public abstract class CSInteractableObject : MonoBehaviour
         {
             if (fieldInfo.IsDefined(typeof(StateVariableAttribute), false))
             {
-                StringBuilder val = new StringBuilder();
-                val.Append(scene.sceneName);
-                val.Append("@");
-                val.Append(name);
-                val.Append(":");
-                val.Append(fieldInfo.Name);
-                print("Setting value: " + val.ToString());
-                scene.state.Set(val.ToString(), fieldInfo.GetValue(this).ToString());
+                StringBuilder key = new StringBuilder();
+                key.Append(scene.sceneName);
+                key.Append("@");
+                key.Append(name);
+                key.Append(":");
+                key.Append(fieldInfo.Name);
+                print("Setting value: " + key.ToString());
+                scene.state.Set(key.ToString(), fieldInfo.GetValue(this).ToString());
             }
         }
     }

@@ -108,9 +108,9 @@ public class CSScene : MonoBehaviour
 
     void SceneTransition()
     {
-        UnityEngine.Object[] array = Resources.FindObjectsOfTypeAll(typeof(CSInteractableObject));
-        foreach (CSInteractableObject obj in array)
-            obj.LoadData();        
+        UnityEngine.Object[] interactables = Resources.FindObjectsOfTypeAll(typeof(CSInteractableObject));
+        foreach (CSInteractableObject interactable in interactables)
+            interactable.LoadData();        
         itemsUI.UpdateItems();
         isSceneTransitionDone = true;
     }

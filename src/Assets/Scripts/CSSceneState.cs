@@ -82,15 +82,15 @@ public class CSSceneState : IEnumerable<KeyValuePair<string, string>>, SmallXmlP
 
     public void SaveObjectStates()
     {
-        UnityEngine.Object[] array = Resources.FindObjectsOfTypeAll(typeof(CSInteractableObject));
-        foreach (CSInteractableObject obj in array)        
-            obj.SaveData();
+        UnityEngine.Object[] interactables = Resources.FindObjectsOfTypeAll(typeof(CSInteractableObject));
+        foreach (CSInteractableObject interactable in interactables)        
+            interactable.SaveData();
     }
 
     public static string GetXmlPath(string filename)
     {
-        string dateFolder = Application.persistentDataPath;
-        return dateFolder + "/" + filename;
+        string dataFolder = Application.persistentDataPath;
+        return dataFolder + "/" + filename;
     }
 
     public void SaveXml(string filename)

@@ -23,7 +23,7 @@ public class InteractTutorial : MonoBehaviour
 			obj.SetActive( true );
 		}
 
-		StartCoroutine( AnimateMoveToMarker() );
+		StartCoroutine( AnimateInteractMarker() );
 
 		yield return scene.conversationUI.Play("InteractTutorial", scene.gameObject);
 
@@ -34,7 +34,7 @@ public class InteractTutorial : MonoBehaviour
 
 	public GameObject interactMarker;
 
-	IEnumerator AnimateMoveToMarker()
+	IEnumerator AnimateInteractMarker()
     {
 		interactMarker.SetActive( true );
 

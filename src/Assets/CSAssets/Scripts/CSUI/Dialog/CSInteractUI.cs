@@ -307,8 +307,8 @@ public class CSInteractUI : MonoBehaviour
 		float length = scene.options.pixelMissPenalty * 0.4f;
 		for (float angle = 0; angle < Mathf.PI * 2; angle += (Mathf.PI / 30))
 		{
-			Vector3 vector = new Vector3(Mathf.Cos(angle) * length, Mathf.Sin(angle) * length, 0.0f);
-			AddHitOnTouch(touchPosition + vector, aquired);
+			Vector3 offset = new Vector3(Mathf.Cos(angle) * length, Mathf.Sin(angle) * length, 0.0f);
+			AddHitOnTouch(touchPosition + offset, aquired);
 		}
 		return aquired;
 	}

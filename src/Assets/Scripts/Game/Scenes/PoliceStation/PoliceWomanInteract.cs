@@ -40,8 +40,8 @@ namespace PoliceStation
 					yield return womanController.RotateTowards(mainCharacter.transform.position, 0);
 					womanController.GetComponent<Animator>().SetBool("Slap", true);
 					mainCharacter.GetComponent<Animator>().SetBool("Slapped", true);
-					float prevAnimSpeed1 = womanController.animationSpeed;
-					float prevAnimSpeed2 = mainCharacter.animationSpeed;
+					float prevWomanAnimSpeed = womanController.animationSpeed;
+					float prevMainCharacterAnimSpeed = mainCharacter.animationSpeed;
 					womanController.SetAnimationSpeed(0.5f);
 					mainCharacter.SetAnimationSpeed(0.5f);
 					
@@ -55,9 +55,9 @@ namespace PoliceStation
 					mainCharacter.GetComponent<Animator>().SetLayerWeight(1,0.0f);
 					mainCharacter.GetComponent<Animator>().SetBool("Slapped", false);
 					yield return womanController.WaitForAnimationStart(CSCharacterController.idleState);
-					womanController.SetAnimationSpeed(prevAnimSpeed1);
+					womanController.SetAnimationSpeed(prevWomanAnimSpeed);
 					mainCharacter.GetComponent<Animator>().SetLayerWeight(1,1.0f);
-					mainCharacter.SetAnimationSpeed(prevAnimSpeed2);
+					mainCharacter.SetAnimationSpeed(prevMainCharacterAnimSpeed);
 					yield return morobir.MoveTo(morobirSlapLocation);
 					yield return morobir.RotateTowards(womanController.transform.position, 0);
 					yield return conversationUI.Play ("PoliceWoman/MorobirInvolved", this.gameObject);
