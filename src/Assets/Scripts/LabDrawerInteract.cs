@@ -30,7 +30,7 @@ namespace LaboratoryRoom
 			{
 				yield return mainCharacter.MoveTo(inspectLocation);
 				yield return mainCharacter.RotateTowardsWithMatching(inspectLookAt.transform.position, inspectLocation.transform.position, 0f);
-				if ((bool)transform.FindChild("Pivot"))
+				if (transform.FindChild("Pivot"))
 				{
 					yield return mainCharacter.PickUp(gameObject, transform.FindChild("Pivot").position - gameObject.transform.position);
 				}
@@ -53,7 +53,7 @@ namespace LaboratoryRoom
 				{
 					yield return conversationUI.Play("Drawer/UseWithClip", gameObject);
 					
-					if ((bool)transform.FindChild("Pivot"))
+					if (transform.FindChild("Pivot"))
 					{
 						yield return mainCharacter.PickUp(gameObject, transform.FindChild("Pivot").position - gameObject.transform.position);
 					}

@@ -388,7 +388,7 @@ public class CSInteractUI : MonoBehaviour
 			}
 			else
 			{
-				label.transform.position = wP + new Vector3(166.25f / (float) Screen.width, 0.0f, 0.0f);
+				label.transform.position = wP + new Vector3(166.25f / Screen.width, 0.0f, 0.0f);
 			}
 			pTag = label.transform.localPosition;
 			pTag.z = 0;
