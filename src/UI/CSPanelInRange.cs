@@ -12,8 +12,7 @@ public class CSPanelInRange : MonoBehaviour {
 	
 	private void LateUpdate() {
 		Vector4 range = panel.clipRange;
-		Vector2 r = (Vector2)range;
-		float x = r.x;
+		float x = range.x;
 		
 		float width = uiRoot.activeHeight * Screen.width / Screen.height;
 		float panelWidth = panel.clipRange.z;

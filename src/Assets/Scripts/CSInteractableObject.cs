@@ -29,8 +29,7 @@ public abstract class CSInteractableObject : MonoBehaviour
     {
         get
         {
-            string val = name;
-            return val;
+            return name;
         }
     }
 

@@ -49,8 +49,7 @@ public class CSSceneState : IEnumerable<KeyValuePair<string, string>>, SmallXmlP
         }
         else if (name == "mood")
         {
-            object parsedMood = Enum.Parse(typeof(Mood), attrs.GetValue("value"));
-            mood = (Mood)parsedMood;
+            mood = (Mood)Enum.Parse(typeof(Mood), attrs.GetValue("value"));
         }
     }
 

@@ -52,7 +52,6 @@ namespace HallRoom
 
         public IEnumerator GoThroughDoor()
         { 
-           var classroomDoor = this;
   
                     
           bool mustHide = !scene.state.IsDefined("Hallroom@MustHideEvent");
@@ -74,7 +73,7 @@ namespace HallRoom
                         c = assistant.MoveTo(laboratoryWaypoint);
                     }
 
-                    yield return scene.mainCharacter.RotateTowards(classroomDoor.handle);
+                    yield return scene.mainCharacter.RotateTowards(handle);
 
                     if (mustHide)
                     {
@@ -85,8 +84,8 @@ namespace HallRoom
                         yield return scene.conversationUI.Play("MustHide/ReenterClassroom", gameObject);
                     }
 
-                    yield return scene.mainCharacter.PickUp(classroomDoor.handle);
-                    classroomDoor.Open();
+                    yield return scene.mainCharacter.PickUp(handle);
+                    Open();
 
                     if (mustHide)
                     {
@@ -108,7 +107,7 @@ namespace HallRoom
 
                         scene.mainCharacter.transform.FindChild("PeterFrogNEW").GetComponent<SkinnedMeshRenderer>().enabled = false;
 
-                        classroomDoor.Close();
+                        Close();
 
                         yield return c;
                     }
