@@ -206,8 +206,6 @@ namespace UnityEngine
 			this.w = w;
 		}
 
-		public static implicit operator Vector2(Vector4 v) { return new Vector2(v.x, v.y); }
-
 		public override string ToString()
 		{
 			return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w);
